@@ -10,10 +10,16 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		string settings = System.IO.Path.Combine(AppContext.BaseDirectory, "settings.json");
 		for(int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if(args[i] == "--prefs") Host.PlayerPrefsPath = args[i + 1];
+			if(args[i] == "--settings") settings = System.IO.Path.GetFullPath(args[i + 1]);
 		}
+		// The settings file stands in for the settings server, and a loopback proxy keeps every
+		// request for a host that the code names on this machine.
+		PlayerPrefs.SetString("SETTINGS_URL", new Uri(settings).AbsoluteUri);
+		Host.HttpProxy = Host.HttpProxy ?? "http://127.0.0.1:9";
 		Scenes.Register();
 		Host.LoadScene(0);
 		Host.Frame();

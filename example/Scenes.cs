@@ -13,9 +13,10 @@ public static class Scenes
 
 	private static void BuildSplash()
 	{
-		var row = new GameObject("Row");
-		for(int i = 0; i < 3; i++) new GameObject("Item" + i).transform.parent = row.transform;
-		row.AddComponent<AusoSortChildren>().gap = new Vector3(10, 0, 0);
+		GameObject settingsUpdate = Scene.Prefab<SettingsUpdateManager>("SettingsUpdateManager").gameObject;
+		Scene.Add<MultiLevelGameObjectManager>("SkynetPrefabLoader", m => m._gameObjectPrefabs = new[] { settingsUpdate });
+		Scene.Add<CheckFirstTimeInstall>("CheckFirstTimeInstall");
+		Scene.Add<SwipeInput>("SwipeInput");
 	}
 
 	/// <summary>The names of the active objects at the top of the scene.</summary>

@@ -135,13 +135,12 @@ public class SwipeInput : MonoBehaviour
         
         if ( distance >= 0 ) 
         {
-            // Horizontal deltas map to Up and Down and vertical deltas to Left and Right, as
-            // written here.
-            direction = isHorizontal ? SwipeDirection.Down : SwipeDirection.Right;
+            // A positive delta is a move toward smaller coordinates: left, or down.
+            direction = isHorizontal ? SwipeDirection.Left : SwipeDirection.Down;
         }
         else
         {
-            direction = isHorizontal ? SwipeDirection.Up : SwipeDirection.Left;
+            direction = isHorizontal ? SwipeDirection.Right : SwipeDirection.Up;
         }
         
         Log.Debug(this, "Swipe Direction: {0}, Dist: {1}, isHorizontal: {2}", direction, distance, isHorizontal);

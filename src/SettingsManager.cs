@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// Settings read by key: remote values from the settings server win over local values, which are
+/// kept in PlayerPrefs. The remote values are kept in PlayerPrefs too, so they last until the next update.
+/// </summary>
+public static class SettingsManager {
+	
+	private const string REMOTE_SETTINGS_KEY = "SETTINGS_REMOTE";
+	private const string SETTING_UPDATE_ID_KEY = "SETTINGS_UPDATE_ID";
+	
+	private static Hashtable _remoteSettings;
+	
+	#region Remote Settings
+	
+	private static Hashtable RemoteSettings {
+		get {
+			if(_remoteSettings == null) {
+				_remoteSettings = PlayerPrefs.GetString(REMOTE_SETTINGS_KEY).hashtableFromJson() ?? new Hashtable();
+			}
+			return _remoteSettings;
+		}
+	}
+	
+	/// <summary>
+	/// Changes whenever new remote settings are stored.
+	/// </summary>
+	public static string SettingUpdateId {
+		get { return PlayerPrefs.GetInt(SETTING_UPDATE_ID_KEY).ToString(CultureInfo.InvariantCulture); }
+	}
+	
+	/// <summary>
+	/// Replaces the remote settings with a JSON object of the settings server; false when the text is not one.
+	/// </summary>
+	public static bool SetRemoteSettings(string json) {
+		Hashtable settings = json.hashtableFromJson();
+		if(settings == null) {
+			return false;
+		}
+		_remoteSettings = settings;
+		PlayerPrefs.SetString(REMOTE_SETTINGS_KEY, json);
+		PlayerPrefs.SetInt(SETTING_UPDATE_ID_KEY, PlayerPrefs.GetInt(SETTING_UPDATE_ID_KEY) + 1);
+		PlayerPrefs.Save();
+		return true;
+	}
+	
+	/// <summary>
+	/// A remote value as text: strings as they are, numbers and booleans invariantly, objects and arrays as JSON.
+	/// </summary>
+	private static bool TryGetRemote(string key, out string value) {
+		value = null;
+		if(!RemoteSettings.ContainsKey(key)) {
+			return false;
+		}
+		object remote = RemoteSettings[key];
+		if(remote is IEnumerable && !(remote is string)) {
+			value = System.Text.Json.JsonSerializer.Serialize(remote);
+		} else if(remote is bool) {
+			value = (bool)remote ? "1" : "0";
+		} else {
+			value = Convert.ToString(remote, CultureInfo.InvariantCulture);
+		}
+		return true;
+	}
+	
+	#endregion
+	
+	#region Get and Set
+	
+	public static string GetString(string key, string defaultValue = null) {
+		string remote;
+		if(TryGetRemote(key, out remote)) {
+			return remote;
+		}
+		return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : defaultValue;
+	}
+	
+	public static int GetInt(string key, int defaultValue = 0) {
+		string remote;
+		int value;
+		if(TryGetRemote(key, out remote) && int.TryParse(remote, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) {
+			return value;
+		}
+		return PlayerPrefs.GetInt(key, defaultValue);
+	}
+	
+	public static float GetFloat(string key, float defaultValue = 0f) {
+		string remote;
+		float value;
+		if(TryGetRemote(key, out remote) && float.TryParse(remote, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
+			return value;
+		}
+		return PlayerPrefs.GetFloat(key, defaultValue);
+	}
+	
+	public static void SetInt(string key, int value) {
+		PlayerPrefs.SetInt(key, value);
+	}
+	
+	public static void SetString(string key, string value) {
+		PlayerPrefs.SetString(key, value);
+	}
+	
+	public static void Save() {
+		PlayerPrefs.Save();
+	}
+	
+	/// <summary>
+	/// Deletes every local and remote value.
+	/// </summary>
+	public static void DeleteAll() {
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.Save();
+		_remoteSettings = null;
+	}
+	
+	#endregion
+	
+	#region Typed Settings
+	
+	public static int MoreGamesNotifierNumberMinHideDays {
+		get { return GetInt("MORE_GAMES_NOTIFIER_NUMBER_MIN_HIDE_DAYS", 1); }
+	}
+	
+	/// <summary>
+	/// The swipe code (U, D, L, R) that turns god mode on; empty turns it off.
+	/// </summary>
+	public static string GodModeGestureSequence {
+		get { return GetString("GOD_MODE_GESTURE_SEQUENCE", string.Empty); }
+	}
+	
+	#endregion
+}

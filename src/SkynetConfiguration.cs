@@ -1,0 +1,19 @@
+using System;
+
+public static class SkynetConfiguration {
+	
+	#region Logging
+	
+	public static LogLevel LOG_LEVEL_DEVELOPMENT = LogLevel.Debug;
+	public static LogLevel LOG_LEVEL_PRODUCTION = LogLevel.Warning;
+	/// <summary>
+	/// Prefixes each line with the frame count and the real time.
+	/// </summary>
+	public static bool LOG_TIME = false;
+	/// <summary>
+	/// Classes whose debug and warning lines are dropped.
+	/// </summary>
+	public static Type[] LOG_MUTED_CLASS_TYPES = new Type[0];
+	
+	#endregion
+}
