@@ -51,9 +51,10 @@ namespace Stubs
 			foreach(Transform child in gameObject.transform) MarkPrefab(child.gameObject);
 		}
 
-		internal static Object[] FindObjects(Type type, bool includeInactiveAndPrefabs)
+		/// <summary>Objects in the scene (never prefabs), active ones only unless asked.</summary>
+		internal static Object[] FindObjects(Type type, bool includeInactive)
 		{
-			var gameObjects = _objects.Where(go => !go._destroyed && (includeInactiveAndPrefabs || (!go._isPrefab && go.activeInHierarchy))).ToList();
+			var gameObjects = _objects.Where(go => !go._destroyed && !go._isPrefab && (includeInactive || go.activeInHierarchy)).ToList();
 			if(typeof(GameObject).IsAssignableFrom(type)) return gameObjects.ToArray();
 			return gameObjects.SelectMany(go => go._components).Where(c => type.IsInstanceOfType(c) && !c._destroyed).ToArray();
 		}

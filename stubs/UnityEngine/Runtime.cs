@@ -159,16 +159,21 @@ namespace UnityEngine
 			{
 				asset = new TextAsset(File.ReadAllBytes(file));
 			}
-			else
+			else if(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				// Missing art: a blank prefab holding the asked-for component.
 				GameObject prefab = Host.Prefab(Path.GetFileName(path));
 				asset = type == typeof(GameObject) ? (Object)prefab : prefab.AddComponent(type);
 			}
+			else
+			{
+				asset = (Object)Activator.CreateInstance(type);
+			}
 			asset.name = Path.GetFileName(path);
 			return _loaded[key] = asset;
 		}
 
+		/// <summary>The scene's objects of the type, inactive ones included.</summary>
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Host.FindObjects(type, true); }
 
 		public static void UnloadAsset(Object asset) { }
@@ -294,4 +299,21 @@ namespace UnityEngine
 			}
 		}
 	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>Stand-in for a Unity material: only its main texture is kept.</summary>
+	public class Material : Object
+	{
+		public Texture mainTexture { get; set; }
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+
+	public class Texture2D : Texture { }
 }

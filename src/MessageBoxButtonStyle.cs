@@ -1,0 +1,5 @@
+public enum MessageBoxButtonStyle
+{
+    Ok,
+    YesNo
+}
