@@ -1,4 +1,5 @@
-// The scenes the editor would have built, as the start builds them with the scene stand-in.
+// The scenes the editor would have built, as the start builds them with the scene stand-in; the
+// tests build their objects with the same methods.
 using System;
 using System.Linq;
 using Stubs;
@@ -13,18 +14,66 @@ public static class Scenes
 
 	private static void BuildSplash()
 	{
-		GameObject settingsUpdate = Scene.Prefab<SettingsUpdateManager>("SettingsUpdateManager").gameObject;
-		Scene.Add<MultiLevelGameObjectManager>("SkynetPrefabLoader", m => m._gameObjectPrefabs = new[] { settingsUpdate });
+		Scene.Add<MultiLevelGameObjectManager>("SkynetPrefabLoader", m => m._gameObjectPrefabs = ManagerPrefabs());
 		Scene.Add<CheckFirstTimeInstall>("CheckFirstTimeInstall");
 		Scene.Add<SwipeInput>("SwipeInput");
 	}
 
-	/// <summary>The names of the active objects at the top of the scene.</summary>
+	#region Managers
+
+	/// <summary>The game's manager prefabs, in the order they are created.</summary>
+	public static GameObject[] ManagerPrefabs()
+	{
+		return new[]
+		{
+			Scene.Prefab<SettingsUpdateManager>("SettingsUpdateManager").gameObject,
+			Scene.Prefab<LocalizationManager>("LocalizationManager").gameObject,
+			Scene.Prefab<PurchaseManager>("PurchaseManager").gameObject,
+		};
+	}
+
+	/// <summary>The managers created at once, as the prefab loader creates them.</summary>
+	public static void AddManagers()
+	{
+		foreach(GameObject prefab in ManagerPrefabs())
+		{
+			GameObject manager = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			manager.name = prefab.name;
+		}
+	}
+
+	#endregion
+
+	#region UI
+
+	/// <summary>The UI root holding the menu manager (inactive until its pages are added) and the message box.</summary>
+	public static MenuPageManager Menus(string startMenuName)
+	{
+		UIRoot root = Scene.Add<UIRoot>("UI Root");
+		MenuPageManager menus = Scene.Add<MenuPageManager>("Menus", m => m._startMenuName = startMenuName, root.transform, false);
+		Scene.Add<MessageBox>("MessageBox", box =>
+		{
+			Button(box._buttonOk, box.gameObject, "ButtonOk_Click");
+			Button(box._buttonYes, box.gameObject, "ButtonYes_Click");
+			Button(box._buttonNo, box.gameObject, "ButtonNo_Click");
+		}, menus.transform);
+		return menus;
+	}
+
+	public static void Button(MenuPageButtonColored button, GameObject target, string functionName)
+	{
+		button.EventTarget = target;
+		button._functionName = functionName;
+	}
+
+	#endregion
+
+	/// <summary>The text of the active labels, each under its object's name.</summary>
 	public static void PrintScreen()
 	{
-		foreach(GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(go => go.transform.parent == null))
+		foreach(UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.text.Length > 0))
 		{
-			Console.WriteLine("  [" + go.name + "]");
+			Console.WriteLine("  " + label.name + ": " + label.text.Replace("\n", " / "));
 		}
 	}
 }

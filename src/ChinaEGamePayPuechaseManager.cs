@@ -70,11 +70,11 @@ public class ChinaEGamePayPuechaseManager : MonoBehaviour
 	{
 		if ("0" == info)
 		{
-			EvlanixStudios.ActionUtils.TryCall(_game_cancelExitCallback);
+			ZensaLor.ActionUtils.TryCall(_game_cancelExitCallback);
 		}
 		else if ("1" == info)
 		{
-			EvlanixStudios.ActionUtils.TryCall(_game_confirmExitCallback);
+			ZensaLor.ActionUtils.TryCall(_game_confirmExitCallback);
 		}
 	}
 

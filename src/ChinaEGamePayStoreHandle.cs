@@ -43,7 +43,7 @@ public class ChinaEGamePayStoreHandle : IProductStoreHandler {
 		purchaseManager = ChinaEGamePayPuechaseManager.instance;
 		purchaseManager.Init();
 
-		EvlanixStudios.ActionUtils.CallDelayed(this, 0.1f, succeededCallback);
+		ZensaLor.ActionUtils.CallDelayed(this, 0.1f, succeededCallback);
 	}
 	
 	public void Teardown ()
@@ -109,7 +109,7 @@ public class ChinaEGamePayStoreHandle : IProductStoreHandler {
 		var callback = _purchase_PurchaseResultCallback;
 		_purchase_PurchaseResultCallback = null;
 		
-		EvlanixStudios.ActionUtils.TryCall(callback, transaction);
+		ZensaLor.ActionUtils.TryCall(callback, transaction);
 	}
 	
 	public void RestorePurchases (StoreProduct[] storeProductsAvailableToRestore, Action<StoreProductPurchaseTransaction[]> transactionsToRestoreLoadedCallback, Action<string> transactionsToRestoreNotLoadedCallback)
@@ -119,7 +119,7 @@ public class ChinaEGamePayStoreHandle : IProductStoreHandler {
 	public void LoadProducts (string[] productSKUs, Action<StoreProduct[]> storeProductsLoadedCallback, Action<string> storeProductsNotLoadedCallback)
 	{
 		var products = getProducts();
-		EvlanixStudios.ActionUtils.CallDelayed(this, 0.1f, () => EvlanixStudios.ActionUtils.TryCall(storeProductsLoadedCallback, products));
+		ZensaLor.ActionUtils.CallDelayed(this, 0.1f, () => ZensaLor.ActionUtils.TryCall(storeProductsLoadedCallback, products));
 	}
 
 	StoreProduct[] getProducts ()

@@ -18,6 +18,7 @@ public class ChinaMobilePurchasing {
 		
 		var jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		_context = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		_purchaseStatus = new AndroidJavaObject("mm.purchasesdk.PurchaseStatus");
 	}
 	
 	public static void SetAppInfo(string appId, string appKey) {

@@ -14,13 +14,15 @@ public static class SettingsManager {
 	private const string SETTING_UPDATE_ID_KEY = "SETTINGS_UPDATE_ID";
 	
 	private static Hashtable _remoteSettings;
+	private static string _remoteSettingsJson;
 	
 	#region Remote Settings
 	
 	private static Hashtable RemoteSettings {
 		get {
 			if(_remoteSettings == null) {
-				_remoteSettings = PlayerPrefs.GetString(REMOTE_SETTINGS_KEY).hashtableFromJson() ?? new Hashtable();
+				_remoteSettingsJson = PlayerPrefs.GetString(REMOTE_SETTINGS_KEY);
+				_remoteSettings = _remoteSettingsJson.hashtableFromJson() ?? new Hashtable();
 			}
 			return _remoteSettings;
 		}
@@ -42,6 +44,7 @@ public static class SettingsManager {
 			return false;
 		}
 		_remoteSettings = settings;
+		_remoteSettingsJson = json;
 		PlayerPrefs.SetString(REMOTE_SETTINGS_KEY, json);
 		PlayerPrefs.SetInt(SETTING_UPDATE_ID_KEY, PlayerPrefs.GetInt(SETTING_UPDATE_ID_KEY) + 1);
 		PlayerPrefs.Save();
@@ -105,17 +108,21 @@ public static class SettingsManager {
 		PlayerPrefs.SetString(key, value);
 	}
 	
-	public static void Save() {
+	/// <summary>
+	/// Writes the settings to storage; the remote values too unless told otherwise.
+	/// </summary>
+	public static void Save(bool includeRemoteSettings = true) {
+		if(includeRemoteSettings && !string.IsNullOrEmpty(_remoteSettingsJson)) {
+			PlayerPrefs.SetString(REMOTE_SETTINGS_KEY, _remoteSettingsJson);
+		}
 		PlayerPrefs.Save();
 	}
 	
 	/// <summary>
-	/// Deletes every local and remote value.
+	/// Deletes every local value; the remote values stay in use until the next start.
 	/// </summary>
 	public static void DeleteAll() {
 		PlayerPrefs.DeleteAll();
-		PlayerPrefs.Save();
-		_remoteSettings = null;
 	}
 	
 	#endregion

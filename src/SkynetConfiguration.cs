@@ -16,4 +16,16 @@ public static class SkynetConfiguration {
 	public static Type[] LOG_MUTED_CLASS_TYPES = new Type[0];
 	
 	#endregion
+	
+	#region Purchasing
+	
+	/// <summary>
+	/// The store products the game sells, by SKU.
+	/// </summary>
+	public static string[] STORE_PRODUCT_SKUS = new string[] {
+		"zombitsucoindoubler", "zombitsucoins1000", "zombitsucoins5500", "zombitsucoins12000", "zombitsucoins50000",
+		"zombitsugems50", "zombitsugems150", "zombitsugems300", "zombitsugems600", "zombitsugems1500"
+	};
+	
+	#endregion
 }

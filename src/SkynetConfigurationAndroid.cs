@@ -15,4 +15,22 @@ public static class SkynetConfigurationAndroid {
 	}
 	
 	#endregion
+	
+	#region Purchasing
+	
+	/// <summary>
+	/// Every store channel of the Android build; PurchaseManager sets up the one a setting names.
+	/// </summary>
+	public static IProductStoreHandler[] GetProductStoreHandlers() {
+		return new IProductStoreHandler[] {
+			new ChinaEGamePayStoreHandle(),
+			new ChinaMobileSMSStoreHandler(),
+			new ChinaMobileGameStoreHandler(),
+			new ChinaJSPayStoreHandler(),
+			new ProductStoreHandlerLocal(),
+			new ProductStoreHandlerTestBench()
+		};
+	}
+	
+	#endregion
 }

@@ -354,7 +354,11 @@ namespace Stubs
 		/// <summary>Everything goes: objects (without their OnDestroy), time, input, prefs, scenes.</summary>
 		public static void Reset()
 		{
-			foreach(GameObject go in _objects) go._destroyed = true;
+			foreach(GameObject go in _objects)
+			{
+				go._destroyed = true;
+				foreach(Component component in go._components) component._destroyed = true;
+			}
 			_objects.Clear();
 			_coroutines.Clear();
 			_toDestroy.Clear();
@@ -380,6 +384,7 @@ namespace Stubs
 			SetScreen(1280, 720, 320f);
 			HttpProxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
 			QuitRequested = false;
+			Billing.Paid = false;
 			OpenedUrls.Clear();
 			lock(Output) Output.Clear();
 		}

@@ -1,0 +1,7 @@
+public enum ItemTypeCategory {
+	None,
+	Special,
+	Weapon,
+	Skill,
+	Powerup
+}

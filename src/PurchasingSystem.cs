@@ -1,0 +1,5 @@
+public enum PurchasingSystem
+{
+    TestBench,
+    Android_GooglePlay
+}
