@@ -29,6 +29,7 @@ public static class Scenes
 			Scene.Prefab<SettingsUpdateManager>("SettingsUpdateManager").gameObject,
 			Scene.Prefab<LocalizationManager>("LocalizationManager").gameObject,
 			Scene.Prefab<PurchaseManager>("PurchaseManager").gameObject,
+			Scene.Prefab<AdvertisingManager>("AdvertisingManager").gameObject,
 		};
 	}
 

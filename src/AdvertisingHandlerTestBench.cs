@@ -1,5 +1,5 @@
 using System;
-using EvlanixStudios;
+using ZensaLor;
 
 /// <summary>
 /// TestBench is a dummy advertising solution.  It is supposed to be flexible in order to facilitate all tests.

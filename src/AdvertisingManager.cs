@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
-using EvlanixStudios;
+using ZensaLor;
 using System;
 
 /// <summary>
@@ -153,6 +153,10 @@ public class AdvertisingManager : SingletonMonoBehaviour<AdvertisingManager>, IS
 			TimeSinceLastInterstitial > SettingsManager.AdvertisingInterstitialShowFrequency) { // Check the show frequency
 			
 			ShowInterstitial(AdvertisingPoint.game_relaunch, false);
+		}
+		// Only the next unpause is ignored.
+		if (didPause == false) {
+			_ignoreNextApplicationUnpause = false;
 		}
 	}
 	#endregion

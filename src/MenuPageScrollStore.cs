@@ -201,7 +201,7 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
         }
         else if (item == "WatchVideo")
         {
-            if (SettingsManager.AdvertisingSystemVideo == AdvertisingSystemVideoType.None)
+            if (SettingsManager.AdvertisingSystemVideo == AdvertisingSystem.None)
             {
                 return null;
             }

@@ -143,7 +143,7 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
         }
         else if (item == "WatchVideo")
         {
-            if (SettingsManager.AdvertisingSystemVideo == AdvertisingSystemVideoType.None)
+            if (SettingsManager.AdvertisingSystemVideo == AdvertisingSystem.None)
             {
                 return null;
             }

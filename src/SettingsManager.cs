@@ -129,6 +129,77 @@ public static class SettingsManager {
 	
 	#region Typed Settings
 	
+	public static bool AdvertisingEnabled {
+		get { return GetInt("ADVERTISING_ENABLED", 1) == 1; }
+	}
+	
+	public static bool IsPaidApp {
+		get { return GetInt("IS_PAID_APP", 0) == 1; }
+	}
+	
+	public static AdvertisingSystem AdvertisingSystemInterstitial {
+		get { return GetAdvertisingSystem("ADVERTISING_SYSTEM_INTERSTITIAL"); }
+	}
+	
+	public static AdvertisingSystem AdvertisingSystemVideo {
+		get { return GetAdvertisingSystem("ADVERTISING_SYSTEM_VIDEO"); }
+	}
+	
+	public static AdvertisingSystem AdvertisingSystemMoreScreen {
+		get { return GetAdvertisingSystem("ADVERTISING_SYSTEM_MORE_SCREEN"); }
+	}
+	
+	/// <summary>
+	/// Seconds that must pass between two interstitials.
+	/// </summary>
+	public static float AdvertisingInterstitialShowFrequency {
+		get { return GetFloat("ADVERTISING_INTERSTITIAL_SHOW_FREQUENCY", 180f); }
+	}
+	
+	/// <summary>
+	/// Seconds to wait for an interstitial to be cached before giving up.
+	/// </summary>
+	public static float AdvertisingInterstitialCacheTimeout {
+		get { return GetFloat("ADVERTISING_INTERSTITIAL_CACHE_TIMEOUT", 5f); }
+	}
+	
+	/// <summary>
+	/// Seconds after the install during which no interstitial shows.
+	/// </summary>
+	public static int AdvertisingInterstitialDelayFromGameInstall {
+		get { return GetInt("ADVERTISING_INTERSTITIAL_DELAY_FROM_GAME_INSTALL", 0); }
+	}
+	
+	public static bool AdvertisingShowGameRelaunchInterstitial {
+		get { return GetInt("ADVERTISING_SHOW_GAME_RELAUNCH_INTERSTITIAL", 1) == 1; }
+	}
+	
+	public static bool GameLaunchInterstialAffectsShowFrequency {
+		get { return GetInt("GAME_LAUNCH_INTERSTITIAL_AFFECTS_SHOW_FREQUENCY", 0) == 1; }
+	}
+	
+	/// <summary>
+	/// When the game was first started, recorded then.
+	/// </summary>
+	public static DateTime InstalledDate {
+		get {
+			if(!PlayerPrefs.HasKey("INSTALLED_DATE")) {
+				SetInt("INSTALLED_DATE", EvlanixMath.GetUTCNowSeconds());
+				Save();
+			}
+			return EvlanixMath.UTCSecondsToDateTime(GetInt("INSTALLED_DATE"));
+		}
+	}
+	
+	public static string InstalledVersion {
+		get { return GetString("INSTALLED_VERSION", "1.0"); }
+	}
+	
+	private static AdvertisingSystem GetAdvertisingSystem(string key) {
+		AdvertisingSystem advertisingSystem;
+		return EnumUtil.TryParse(GetString(key, string.Empty), out advertisingSystem) ? advertisingSystem : AdvertisingSystem.None;
+	}
+	
 	public static int MoreGamesNotifierNumberMinHideDays {
 		get { return GetInt("MORE_GAMES_NOTIFIER_NUMBER_MIN_HIDE_DAYS", 1); }
 	}

@@ -17,6 +17,19 @@ public static class SkynetConfiguration {
 	
 	#endregion
 	
+	#region Advertising
+	
+	/// <summary>
+	/// The advertising points cached once the settings are known, and again after each is shown.
+	/// </summary>
+	public static AdvertisingPoint[] ADVERTISINGMANAGER_ADVERTISING_POINTS_TO_CACHE = new AdvertisingPoint[] {
+		AdvertisingPoint.main_menu,
+		AdvertisingPoint.game_relaunch,
+		AdvertisingPoint.more_games
+	};
+	
+	#endregion
+	
 	#region Purchasing
 	
 	/// <summary>

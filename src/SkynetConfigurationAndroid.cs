@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class SkynetConfigurationAndroid {
@@ -12,6 +13,27 @@ public static class SkynetConfigurationAndroid {
 			return new LogHandlerUnityEditor();
 		}
 		return new LogHandlerAndroidNative();
+	}
+	
+	#endregion
+	
+	#region Advertising
+	
+	public static string[] ADCOLONY_ZONE_IDS = new string[] { "YOUR_ADCOLONY_ZONE_ID" };
+	
+	/// <summary>
+	/// Every advertising handler of the Android build; each decides whether it loads.
+	/// </summary>
+	public static List<IAdvertisingHandler> GetAdvertisingHandlers() {
+		return new List<IAdvertisingHandler> {
+			new AdvertisingHandlerTestBench(),
+			new AdvertisingHandlerAdColony(),
+			new AdvertisingHandlerApplifier(),
+			new AdvertisingHandlerChartBoost(),
+			new AdvertisingHandlerOpenClik(),
+			new AdvertisingHandlerPlayHaven(),
+			new AdvertisingHandlerTapForTap()
+		};
 	}
 	
 	#endregion

@@ -1,0 +1,5 @@
+public enum AdvertisementType {
+	Interstitial,
+	Video,
+	MoreGames
+}
