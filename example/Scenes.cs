@@ -10,13 +10,29 @@ public static class Scenes
 	public static void Register()
 	{
 		Host.AddScene("Splash", BuildSplash);
+		Host.AddScene("Main", BuildMain);
 	}
 
-	private static void BuildSplash()
+	/// <summary>Scene 0: the splash, the main level loader and the manager prefab loader it turns on.</summary>
+	public static void BuildSplash()
 	{
-		Scene.Add<MultiLevelGameObjectManager>("SkynetPrefabLoader", m => m._gameObjectPrefabs = ManagerPrefabs());
+		SkynetMultiLevelGameObjectManager loader = Scene.Add<SkynetMultiLevelGameObjectManager>("SkynetPrefabLoader_Main", m => m._gameObjectPrefabs = ManagerPrefabs(), null, false);
+		Scene.Add<MainLevelLoader>("MainLevelLoader", m => m._skynetPrefabLoader_Main = loader);
+		Scene.Add<SplashScreenManager>("Splash");
 		Scene.Add<CheckFirstTimeInstall>("CheckFirstTimeInstall");
-		Scene.Add<SwipeInput>("SwipeInput");
+	}
+
+	/// <summary>Scene 1: the menus, the game's status and level, input and the frame rate label.</summary>
+	public static void BuildMain()
+	{
+		MenuPageManager menus = Menus("Main");
+		UIRoot root = menus.transform.parent.GetComponent<UIRoot>();
+		Scene.Add<FPS>("FPS", null, root.transform);
+		menus.gameObject.SetActive(true);
+		Scene.Add<GameStatus>("GameStatus");
+		Scene.Add<LevelGenerator>("LevelGenerator");
+		Scene.Add<TutorialController>("TutorialController");
+		Scene.Add<GodModeGestureInput>("SwipeInput");
 	}
 
 	#region Managers
@@ -30,6 +46,9 @@ public static class Scenes
 			Scene.Prefab<LocalizationManager>("LocalizationManager").gameObject,
 			Scene.Prefab<PurchaseManager>("PurchaseManager").gameObject,
 			Scene.Prefab<AdvertisingManager>("AdvertisingManager").gameObject,
+			Scene.Prefab<StatisticsManager>("StatisticsManager").gameObject,
+			Scene.Prefab<MissionManager>("MissionManager").gameObject,
+			Scene.Prefab<PerformanceManager>("PerformanceManager").gameObject,
 		};
 	}
 
@@ -54,6 +73,7 @@ public static class Scenes
 		MenuPageManager menus = Scene.Add<MenuPageManager>("Menus", m => m._startMenuName = startMenuName, root.transform, false);
 		Scene.Add<MessageBox>("MessageBox", box =>
 		{
+			Scene.Fill(box);
 			Button(box._buttonOk, box.gameObject, "ButtonOk_Click");
 			Button(box._buttonYes, box.gameObject, "ButtonYes_Click");
 			Button(box._buttonNo, box.gameObject, "ButtonNo_Click");

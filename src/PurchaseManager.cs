@@ -174,6 +174,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>, ISkynetM
 			SetIsPurchased(itemType, level);
 		}
 		Log.Debug(this, "Purchased {0} at level {1} for {2} {3}", itemType, level, levelData.Cost, levelData.CurrencyType);
+		SingletonMonoBehaviour<StatisticsManager>.instance.IncrementStatistic(StatisticType.ItemsPurchased);
 		OnTryPurchase.TryCall(itemType, true);
 		return true;
 	}

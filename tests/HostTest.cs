@@ -5,7 +5,7 @@ using Stubs;
 using Xunit;
 
 /// <summary>Every test starts on a fresh host: no objects, time at zero, empty prefs and settings.</summary>
-public abstract class HostTest
+public abstract class HostTest : System.IDisposable
 {
 	protected HostTest()
 	{
@@ -18,6 +18,13 @@ public abstract class HostTest
 		SetStatic(typeof(SettingsManager), "_remoteSettingsJson", null);
 		SettingsUpdateManager.OnSettingsUpdated = SettingsUpdateManager.OnSettingsNotUpdated = null;
 		PurchaseManager.OnTryPurchase = null;
+		PerformanceManager.OnFrameRateUpdated = null;
+	}
+
+	/// <summary>A test fails when the game threw, as Unity would have logged it.</summary>
+	public virtual void Dispose()
+	{
+		Assert.Empty(Host.Exceptions);
 	}
 
 	protected static void SetStatic(System.Type type, string field, object value)

@@ -54,7 +54,9 @@ public class LayoutTests : HostTest
 		container.SetItems(null);
 		container.transform.GetChild(0).localPosition = Vector3.one;
 		container.setChildPostionNow = true;
-		Assert.Throws<System.IndexOutOfRangeException>(() => Host.Frame());
+		Host.Frame();
+		Assert.IsType<System.IndexOutOfRangeException>(Assert.Single(Host.Exceptions));
+		Host.Exceptions.Clear();
 	}
 
 	[Fact]

@@ -13,6 +13,8 @@ namespace Stubs
 	public static class Host
 	{
 		public static float FrameStep = 0.02f;
+		/// <summary>Frames an asynchronous scene load takes, its progress rising to 0.9 before the scene loads.</summary>
+		public static int SceneLoadFrames = 10;
 		public static string PlayerPrefsPath;
 		public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string HttpProxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
@@ -178,7 +180,18 @@ namespace Stubs
 			while(coroutine._stack.Count > 0)
 			{
 				IEnumerator top = coroutine._stack.Peek();
-				if(!top.MoveNext())
+				bool moved;
+				try
+				{
+					moved = top.MoveNext();
+				}
+				catch(Exception e)
+				{
+					Exception(e);
+					coroutine._stack.Clear();
+					break;
+				}
+				if(!moved)
 				{
 					coroutine._stack.Pop();
 					continue;
@@ -234,7 +247,14 @@ namespace Stubs
 					if(_mainThread.Count == 0) break;
 					action = _mainThread.Dequeue();
 				}
-				action();
+				try
+				{
+					action();
+				}
+				catch(Exception e)
+				{
+					Exception(e);
+				}
 			}
 
 			foreach(MonoBehaviour behaviour in Running())
@@ -261,10 +281,14 @@ namespace Stubs
 			if(PendingLoad != null)
 			{
 				var (index, operation) = PendingLoad.Value;
-				PendingLoad = null;
-				LoadScene(index);
-				operation.progress = 1f;
-				operation.isDone = true;
+				operation.progress = Mathf.Min(0.9f, operation.progress + 0.9f / SceneLoadFrames);
+				if(operation.progress >= 0.9f)
+				{
+					PendingLoad = null;
+					LoadScene(index);
+					operation.progress = 1f;
+					operation.isDone = true;
+				}
 			}
 		}
 
@@ -319,7 +343,7 @@ namespace Stubs
 				Debug.LogError(string.Format("Level {0} couldn't be loaded because it has not been added to the build settings.", index));
 				return null;
 			}
-			var operation = new AsyncOperation { progress = 0.9f };
+			var operation = new AsyncOperation();
 			PendingLoad = (index, operation);
 			return operation;
 		}
@@ -344,6 +368,15 @@ namespace Stubs
 
 		/// <summary>The app goes to the background (true) or comes back (false).</summary>
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, false); }
+
+		/// <summary>Exceptions thrown by the game's messages, coroutines and callbacks, logged as Unity logs them.</summary>
+		public static readonly List<Exception> Exceptions = new List<Exception>();
+
+		internal static void Exception(Exception exception)
+		{
+			Exceptions.Add(exception);
+			Print("Exception: " + exception);
+		}
 
 		public static void Print(string line)
 		{
@@ -386,6 +419,7 @@ namespace Stubs
 			QuitRequested = false;
 			Billing.Paid = false;
 			OpenedUrls.Clear();
+			Exceptions.Clear();
 			lock(Output) Output.Clear();
 		}
 

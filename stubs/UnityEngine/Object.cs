@@ -329,8 +329,9 @@ namespace UnityEngine
 			}
 			catch(TargetInvocationException e)
 			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
+				// As in Unity, an exception in a message is logged and the frame goes on.
+				Host.Exception(e.InnerException);
+				return true;
 			}
 			if(result is IEnumerator routine && target is MonoBehaviour behaviour) behaviour.StartCoroutine(routine);
 			return true;

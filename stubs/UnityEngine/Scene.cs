@@ -16,16 +16,17 @@ namespace Stubs
 	public static class Scene
 	{
 		/// <summary>
-		/// An object with component T whose empty serialized fields are filled, set up by the caller,
-		/// then made active (Awake and OnEnable run).
+		/// An object with component T, set up by the caller, whose serialized fields left empty are
+		/// then filled, made active (Awake and OnEnable run). A setup that needs the filled children
+		/// calls Fill itself first.
 		/// </summary>
 		public static T Add<T>(string name, Action<T> setup = null, Transform parent = null, bool active = true) where T : Component
 		{
 			var go = new GameObject(name);
 			go._activeSelf = false;
 			var component = go.AddComponent<T>();
-			Fill(component, 0);
 			setup?.Invoke(component);
+			Fill(component, 0);
 			go.transform.parent = parent;
 			go.SetActive(active);
 			return component;
@@ -39,8 +40,8 @@ namespace Stubs
 			try
 			{
 				var component = new GameObject(name).AddComponent<T>();
-				Fill(component, 0);
 				setup?.Invoke(component);
+				Fill(component, 0);
 				return component;
 			}
 			finally { Host.BuildingPrefab = building; }
@@ -59,16 +60,21 @@ namespace Stubs
 		}
 
 		/// <summary>
-		/// Each empty field of a component type gets a child object with that component (a prefab when
+		/// An empty array or list field gets an empty one, as Unity's serializer gives. Each empty field of a component type gets a child object with that component, unless its own object has one (a prefab when
 		/// the field's name says so), a GameObject field a blank child, a TextAsset field the file in
 		/// Resources named as the field is (without its leading underscore).
 		/// </summary>
-		public static void Fill(Component component, int depth)
+		public static void Fill(Component component, int depth = 0)
 		{
 			if(depth > 3) return;
 			foreach(FieldInfo field in SerializedFields(component.GetType()))
 			{
 				Type type = field.FieldType;
+				if((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && field.GetValue(component) == null)
+				{
+					field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+					continue;
+				}
 				if(type.IsAbstract || type.IsInterface || field.GetValue(component) is Object existing && existing) continue;
 				string childName = field.Name.TrimStart('_');
 				bool isPrefab = field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
@@ -82,6 +88,12 @@ namespace Stubs
 				}
 				else if(typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
 				{
+					Component own = isPrefab ? null : component.GetComponent(type);
+					if(own != null)
+					{
+						field.SetValue(component, own);
+						continue;
+					}
 					GameObject go = isPrefab ? Host.Prefab(childName) : Child(component, childName);
 					Component child = go.GetComponent(type) ?? go.AddComponent(type);
 					field.SetValue(component, child);
