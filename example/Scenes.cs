@@ -22,17 +22,66 @@ public static class Scenes
 		Scene.Add<CheckFirstTimeInstall>("CheckFirstTimeInstall");
 	}
 
-	/// <summary>Scene 1: the menus, the game's status and level, input and the frame rate label.</summary>
+	/// <summary>Scene 1: the menus with every page and the toolbar, the game's status and level, input and the frame rate label.</summary>
 	public static void BuildMain()
 	{
 		MenuPageManager menus = Menus("Main");
-		UIRoot root = menus.transform.parent.GetComponent<UIRoot>();
-		Scene.Add<FPS>("FPS", null, root.transform);
+		Transform root = menus.transform.parent;
+		AddPages(menus.transform);
+		menus._toolbars = new[] { Scene.Add<MenuPageCurrencyBalance>("Toolbar", null, root).gameObject };
+		Scene.Add<FPS>("FPS", null, root);
+		Scene.Add<AtlasReferenceMap>("AtlasReferenceMap", map => map._atlasPairs = new[] { new AtlasReferenceMap.AtlasPair {
+			_name = "Game", _textureAtlasReference = Scene.Add<UIAtlas>("AtlasGame", null, root), _textureAtlasNameSD = "AtlasGame_SD", _textureAtlasNameHD = "AtlasGame_HD",
+			_fontAtlasReference = Scene.Add<UIFont>("FontGame", null, root), _fontAtlasNameSD = "FontGame_SD", _fontAtlasNameHD = "FontGame_HD" } }, root);
 		menus.gameObject.SetActive(true);
 		Scene.Add<GameStatus>("GameStatus");
 		Scene.Add<LevelGenerator>("LevelGenerator");
 		Scene.Add<TutorialController>("TutorialController");
 		Scene.Add<GodModeGestureInput>("SwipeInput");
+	}
+
+	/// <summary>Every menu page under the menu manager.</summary>
+	public static void AddPages(Transform menus)
+	{
+		Scene.Add<MenuPageMain>("Main", page =>
+		{
+			Scene.Fill(page);
+			page._buttonOpenClose.AddComponent<BoxCollider>();
+			page._musicTrackName = "MenuMusic";
+			foreach(MenuPageMain.TweenConfigParameters tween in new[] { page._panelCloseTween, page._buttonOpenCloseAppearTopTween, page._buttonOpenCloseAppearBottomTween, page._buttonOpenCloseHintStartTween, page._buttonOpenCloseHintEndTween })
+			{
+				tween.duration = 0.25f;
+				tween.easeType = GoEaseType.QuadOut;
+			}
+		}, menus);
+		MenuPageMainSetup setup = Scene.Add<MenuPageMainSetup>("MatchSetupDialog", page => page._iconMaxDimensions = new Vector2(96, 96), menus);
+		Scene.Add<MenuPageMainTester>("Tester", page => page._panelSetup = setup, menus);
+		Scene.Add<MenuPageScrollMission>("Mission", page =>
+		{
+			Scene.Fill(page);
+			Button(page._buttonNextHardware, page.gameObject, "ButtonNext_Click");
+			page._missionRewardItemIconMaxDimensions = new Vector2(112, 112);
+		}, menus);
+		Scene.Add<MenuPageScrollPaused>("Paused", page => page._tabs = new[] { Tab(page, "Missions"), Tab(page, "Help") }, menus);
+		Scene.Add<MenuPageScrollStore>("Store", page => page._tabs = new[] { Tab(page, "Items"), Tab(page, "StoreProducts"), Tab(page, "Free") }, menus);
+		Scene.Add<MenuPageScrollStoreMini>("StoreMini", page =>
+		{
+			page._tabs = new[] { Tab(page, "Items") };
+			page.fixedPositionContainer = Scene.Add<CommonFixedPositionContainer>("FixedPositions", container =>
+				container.positions = Enumerable.Range(0, 9).Select(i => new Vector3(0, -110 * i, 0)).ToArray(), page.transform, false);
+		}, menus);
+		Scene.Add<MenuPageGameOver>("GameOver", null, menus);
+		Scene.Add<MenuPage>("Credits", null, menus);
+	}
+
+	/// <summary>A tab with its content object and a button that changes to it.</summary>
+	public static MenuPageScrollableTabbed.TabConfiguration Tab(MenuPageScrollableTabbed page, string name)
+	{
+		var content = new GameObject(name + "Content");
+		content.transform.parent = page.transform;
+		MenuPageButtonColored button = Scene.Add<MenuPageButtonColored>(name + "Tab", b => Button(b, page.gameObject, "ChangeTab"), page.transform);
+		button.Context = name;
+		return new MenuPageScrollableTabbed.TabConfiguration { _name = name, _content = content, _button = button };
 	}
 
 	#region Managers

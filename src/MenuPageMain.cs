@@ -253,7 +253,7 @@ public class MenuPageMain : MenuPage
         TryShowCurrentlyAffordableItemNotifierNumbers();
 
         // Try to show an interstitial ad
-        AdvertisingManager.ShowInterstitial(AdvertisingPoint.main_menu, showIfAdNetworksAreAlreadyInitialized: false);
+        AdvertisingManager.ShowInterstitial(AdvertisingPoint.main_menu, force: false);
     }
 
     protected override void OnAfterShow(MenuPageStackDirection direction)

@@ -195,6 +195,21 @@ public static class SettingsManager {
 		get { return GetString("INSTALLED_VERSION", "1.0"); }
 	}
 	
+	public static bool ButtonJoinMailingListEnabled {
+		get { return GetInt("BUTTON_JOIN_MAILING_LIST_ENABLED", 1) == 1; }
+	}
+	
+	/// <summary>
+	/// Asks the player to rate the game, and opens its store page on yes.
+	/// </summary>
+	public static void ShowRateGameDialog() {
+		MessageBox.Show("PROMPT_RATE_GAME_MESSAGE", "PROMPT_RATE_GAME_TITLE", MessageBoxButtonStyle.YesNo, result => {
+			if(result) {
+				Application.OpenURL(GetString("RATE_GAME_URL", "http://store.example/game"));
+			}
+		});
+	}
+	
 	private static AdvertisingSystem GetAdvertisingSystem(string key) {
 		AdvertisingSystem advertisingSystem;
 		return EnumUtil.TryParse(GetString(key, string.Empty), out advertisingSystem) ? advertisingSystem : AdvertisingSystem.None;

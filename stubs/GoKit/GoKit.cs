@@ -39,9 +39,14 @@ public static class Go
 
 	public static void addTween(AbstractGoTween tween)
 	{
+		if(!_driver)
+		{
+			// A new driver (after the host's reset) starts with no tweens of the old objects.
+			_tweens.Clear();
+			_driver = new GameObject("GoKit").AddComponent<GoDriver>();
+		}
 		tween._isInGo = true;
 		if(!_tweens.Contains(tween)) _tweens.Add(tween);
-		if(!_driver) _driver = new GameObject("GoKit").AddComponent<GoDriver>();
 		tween.play();
 	}
 

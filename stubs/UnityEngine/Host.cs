@@ -384,9 +384,10 @@ namespace Stubs
 			if(Echo) Console.WriteLine(line);
 		}
 
-		/// <summary>Everything goes: objects (without their OnDestroy), time, input, prefs, scenes.</summary>
+		/// <summary>Everything goes: objects (destroyed as at the end of a scene), time, input, prefs, scenes.</summary>
 		public static void Reset()
 		{
+			foreach(GameObject go in _objects.Where(go => go.transform.parent == null && !go._isPrefab && !go._destroyed).ToList()) Destroy(go, true);
 			foreach(GameObject go in _objects)
 			{
 				go._destroyed = true;

@@ -298,7 +298,10 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
 
-	/// <summary>Finds and calls Unity's message methods (any visibility, inherited included) by name.</summary>
+	/// <summary>
+	/// Finds and calls Unity's message methods (any visibility, inherited included) by name, with the
+	/// value as the first argument and the defaults of any further optional parameters.
+	/// </summary>
 	internal static class Messages
 	{
 		private static readonly Dictionary<(Type, string), MethodInfo> _cache = new Dictionary<(Type, string), MethodInfo>();
@@ -311,7 +314,8 @@ namespace UnityEngine
 				for(Type t = type; t != null && method == null; t = t.BaseType)
 				{
 					method = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
+						.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= 1)
+						.OrderBy(m => m.GetParameters().Length > 1).ThenByDescending(m => m.GetParameters().Length).FirstOrDefault();
 				}
 				return _cache[(type, name)] = method;
 			}
@@ -321,7 +325,8 @@ namespace UnityEngine
 		{
 			MethodInfo method = Find(target.GetType(), name);
 			if(method == null) return false;
-			object[] args = method.GetParameters().Length == 0 ? null : new[] { Convert(value, method.GetParameters()[0].ParameterType) };
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] args = parameters.Length == 0 ? null : parameters.Select((p, i) => i == 0 && (value != null || !p.IsOptional) ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray();
 			object result;
 			try
 			{

@@ -53,15 +53,15 @@ namespace Stubs
 			{
 				foreach(FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if(field.IsInitOnly || field.IsNotSerialized || field.Name.Contains("k__BackingField")) continue;
+					if(field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || field.Name.Contains("k__BackingField")) continue;
 					if(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) yield return field;
 				}
 			}
 		}
 
 		/// <summary>
-		/// An empty array or list field gets an empty one, as Unity's serializer gives. Each empty field of a component type gets a child object with that component, unless its own object has one (a prefab when
-		/// the field's name says so), a GameObject field a blank child, a TextAsset field the file in
+		/// An empty array or list field gets an empty one and an empty serializable class field a new instance, as Unity's serializer gives. Each empty field of a component type gets a child object with that component, unless its own object has one (a prefab when
+		/// the field's name says so), a GameObject or Transform field a blank child, a TextAsset field the file in
 		/// Resources named as the field is (without its leading underscore).
 		/// </summary>
 		public static void Fill(Component component, int depth = 0)
@@ -75,6 +75,11 @@ namespace Stubs
 					field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
 					continue;
 				}
+				if(type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && field.GetValue(component) == null)
+				{
+					field.SetValue(component, Activator.CreateInstance(type, true));
+					continue;
+				}
 				if(type.IsAbstract || type.IsInterface || field.GetValue(component) is Object existing && existing) continue;
 				string childName = field.Name.TrimStart('_');
 				bool isPrefab = field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
@@ -86,7 +91,11 @@ namespace Stubs
 				{
 					field.SetValue(component, isPrefab ? Host.Prefab(childName) : Child(component, childName));
 				}
-				else if(typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
+				else if(type == typeof(Transform))
+				{
+					field.SetValue(component, Child(component, childName).transform);
+				}
+				else if(typeof(Component).IsAssignableFrom(type))
 				{
 					Component own = isPrefab ? null : component.GetComponent(type);
 					if(own != null)
