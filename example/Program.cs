@@ -56,7 +56,7 @@ public static class Program
 				GameObject target = GameObject.Find(words[1]);
 				if(target == null) Console.WriteLine("No active object named " + words[1]);
 				else target.SendMessage(words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
-				Host.Frame();
+				Host.Run(0.5f);
 				break;
 			case "swipe":
 				Host.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// One store entry: icon, name, description and a button that sends the entry's action to the page.
-/// It shows the entry again after every purchase.
+/// It shows the entry again whenever it is shown and after every purchase.
 /// </summary>
 public class StoreItemDisplay : MonoBehaviour, IScrollableMenuElement
 {
@@ -51,6 +51,10 @@ public class StoreItemDisplay : MonoBehaviour, IScrollableMenuElement
     private void OnEnable()
     {
         PurchaseManager.OnTryPurchase += PurchaseManager_OnTryPurchase;
+        if (StoreItemWrapper != null)
+        {
+            Refresh();
+        }
     }
 
     private void OnDisable()

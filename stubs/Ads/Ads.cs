@@ -154,7 +154,7 @@ public class UnityAds : MonoBehaviour
 	public string gameIdForAndroid;
 
 	/// <summary>The reward as set on the network's dashboard.</summary>
-	public static string DefaultRewardItemKey = "Coins250";
+	public static string DefaultRewardItemKey = "Coins200";
 	private static UnityAds _instance;
 	private static Action<string, bool> _videoCompleted;
 	private static string _rewardItemKey;

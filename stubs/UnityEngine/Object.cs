@@ -152,9 +152,16 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The first active object with the name, or at the path of names below an object (a/b/c).</summary>
 		public static GameObject Find(string name)
 		{
-			return Host.FindObjects(typeof(Transform), false).Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+			string[] path = name.Split('/');
+			foreach(Transform start in Host.FindObjects(typeof(Transform), false).Cast<Transform>().Where(t => t.name == path[0]))
+			{
+				Transform found = path.Length == 1 ? start : start.Find(string.Join("/", path.Skip(1)));
+				if(found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+			}
+			return null;
 		}
 	}
 
