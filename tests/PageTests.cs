@@ -300,6 +300,7 @@ public class PageTests : HostTest
 		MenuPageManager.ShowMenu("Store", true, ItemType.SkillMagnet);
 		Host.Run(0.5f);
 		Assert.Equal("Items", store.CurrentTab._name);
+		Assert.InRange(store.SCROLL_FOOTER_VISIBLE_OFFSET.y, -1.9f, -1.7f);
 		StoreItemDisplay jump = (StoreItemDisplay)items[1];
 		Assert.Equal("500 coins", jump._button._buttonLabel.text);
 		jump._button.SendMessage("OnClick");
