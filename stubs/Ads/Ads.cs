@@ -183,7 +183,7 @@ public class UnityAds : MonoBehaviour
 
 public class OpenClikManager : MonoBehaviour
 {
-	public enum AdType { INTERSTITIAL, BANNER }
+	public enum AdType { INTERSTITIAL }
 
 	public string _appKey;
 	public static OpenClikManager instance { get; private set; }

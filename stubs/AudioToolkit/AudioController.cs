@@ -1,5 +1,5 @@
-// Stand-in for the Audio Toolkit's AudioController: a device stand-in that plays nothing and records
-// what it was asked to play, so the music state can be read back.
+// Stand-in for the Audio Toolkit's AudioController: a device stand-in that plays nothing, logs what
+// it was asked to play and keeps the music state.
 using System.Collections.Generic;
 using Stubs;
 
@@ -9,11 +9,8 @@ public static class AudioController
 	private static string _music;
 	private static bool _musicEnabled = true;
 
-	public static readonly List<string> Played = new List<string>();
-
 	public static void Play(string audioID)
 	{
-		Played.Add(audioID);
 		Host.Print("Audio: play " + audioID);
 	}
 
@@ -22,7 +19,6 @@ public static class AudioController
 		if(_music != null) _playing.Remove(_music);
 		_music = audioID;
 		_playing.Add(audioID);
-		Played.Add(audioID);
 		Host.Print("Audio: music " + audioID);
 	}
 

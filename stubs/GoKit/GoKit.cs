@@ -8,18 +8,9 @@ using System.Reflection;
 using Stubs;
 using UnityEngine;
 
-public enum GoEaseType
-{
-	Linear,
-	SineIn, SineOut, SineInOut,
-	QuadIn, QuadOut, QuadInOut,
-	CubicIn, CubicOut, CubicInOut,
-	ExpoIn, ExpoOut, ExpoInOut,
-	CircIn, CircOut, CircInOut,
-	BackIn, BackOut, BackInOut,
-}
+public enum GoEaseType { Linear, QuadIn, QuadOut, ExpoOut, CircIn, CircOut, BackIn, BackOut }
 
-public enum GoUpdateType { Update, LateUpdate, FixedUpdate, TimeScaleIndependentUpdate }
+public enum GoUpdateType { Update }
 
 public enum GoTweenState { Paused, Running, Complete, Destroyed }
 
@@ -56,14 +47,12 @@ public static class Go
 		return _tweens.Remove(tween);
 	}
 
-	public static List<AbstractGoTween> tweensWithId(int id) { return _tweens.Where(t => t.id == id).ToList(); }
-
 	internal static void Update(GoUpdateType updateType, float deltaTime)
 	{
 		foreach(AbstractGoTween tween in _tweens.Where(t => t.updateType == updateType).ToList())
 		{
 			if(!_tweens.Contains(tween) || tween.state != GoTweenState.Running) continue;
-			tween.advanceTo(tween.totalElapsedTime + deltaTime * tween.timeScale);
+			tween.advanceTo(tween.totalElapsedTime + deltaTime);
 			if(tween.state == GoTweenState.Complete && tween.autoRemoveOnComplete) removeTween(tween);
 		}
 	}
@@ -71,9 +60,7 @@ public static class Go
 	private class GoDriver : MonoBehaviour
 	{
 		private void Awake() { DontDestroyOnLoad(gameObject); }
-		private void Update() { Go.Update(GoUpdateType.Update, Time.deltaTime); Go.Update(GoUpdateType.TimeScaleIndependentUpdate, Host.FrameStep); }
-		private void LateUpdate() { Go.Update(GoUpdateType.LateUpdate, Time.deltaTime); }
-		private void FixedUpdate() { Go.Update(GoUpdateType.FixedUpdate, Time.deltaTime); }
+		private void Update() { Go.Update(GoUpdateType.Update, Time.deltaTime); }
 	}
 }
 
@@ -81,7 +68,6 @@ public abstract class AbstractGoTween
 {
 	public int id;
 	public bool autoRemoveOnComplete = true;
-	public float timeScale = 1f;
 	public GoUpdateType updateType = Go.defaultUpdateType;
 	public GoEaseType easeType = Go.defaultEaseType;
 	public GoTweenState state { get; protected set; } = GoTweenState.Paused;
@@ -103,8 +89,6 @@ public abstract class AbstractGoTween
 		state = GoTweenState.Running;
 		if(!_isInCollection && !_isInGo) Go.addTween(this);
 	}
-
-	public void pause() { if(state == GoTweenState.Running) state = GoTweenState.Paused; }
 
 	public void restart()
 	{
@@ -149,24 +133,13 @@ public abstract class AbstractGoTween
 		const float back = 1.70158f;
 		switch(easeType)
 		{
-			case GoEaseType.SineIn: return 1 - Mathf.Cos(t * Mathf.PI / 2);
-			case GoEaseType.SineOut: return Mathf.Sin(t * Mathf.PI / 2);
-			case GoEaseType.SineInOut: return -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
 			case GoEaseType.QuadIn: return t * t;
 			case GoEaseType.QuadOut: return 1 - (1 - t) * (1 - t);
-			case GoEaseType.QuadInOut: return t < 0.5f ? 2 * t * t : 1 - Mathf.Pow(-2 * t + 2, 2) / 2;
-			case GoEaseType.CubicIn: return t * t * t;
-			case GoEaseType.CubicOut: return 1 - Mathf.Pow(1 - t, 3);
-			case GoEaseType.CubicInOut: return t < 0.5f ? 4 * t * t * t : 1 - Mathf.Pow(-2 * t + 2, 3) / 2;
-			case GoEaseType.ExpoIn: return t == 0 ? 0 : Mathf.Pow(2, 10 * t - 10);
 			case GoEaseType.ExpoOut: return t == 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
-			case GoEaseType.ExpoInOut: return t == 0 || t == 1 ? t : t < 0.5f ? Mathf.Pow(2, 20 * t - 10) / 2 : (2 - Mathf.Pow(2, -20 * t + 10)) / 2;
 			case GoEaseType.CircIn: return 1 - Mathf.Sqrt(1 - t * t);
 			case GoEaseType.CircOut: return Mathf.Sqrt(1 - (t - 1) * (t - 1));
-			case GoEaseType.CircInOut: return t < 0.5f ? (1 - Mathf.Sqrt(1 - 4 * t * t)) / 2 : (Mathf.Sqrt(1 - Mathf.Pow(-2 * t + 2, 2)) + 1) / 2;
 			case GoEaseType.BackIn: return (back + 1) * t * t * t - back * t * t;
 			case GoEaseType.BackOut: return 1 + (back + 1) * Mathf.Pow(t - 1, 3) + back * Mathf.Pow(t - 1, 2);
-			case GoEaseType.BackInOut: return t < 0.5f ? Mathf.Pow(2 * t, 2) * ((back * 1.525f + 1) * 2 * t - back * 1.525f) / 2 : (Mathf.Pow(2 * t - 2, 2) * ((back * 1.525f + 1) * (t * 2 - 2) + back * 1.525f) + 2) / 2;
 			default: return t;
 		}
 	}
@@ -178,17 +151,15 @@ public class GoTweenConfig
 	internal GoEaseType _easeType = Go.defaultEaseType;
 	internal GoUpdateType _updateType = Go.defaultUpdateType;
 	internal int _id;
-	internal Action<AbstractGoTween> _onComplete, _onStart;
+	internal Action<AbstractGoTween> _onComplete;
 
 	public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false) { _properties.Add((propertyName, endValue, isRelative)); return this; }
 	public GoTweenConfig intProp(string propertyName, int endValue, bool isRelative = false) { _properties.Add((propertyName, endValue, isRelative)); return this; }
 	public GoTweenConfig vector3Prop(string propertyName, Vector3 endValue, bool isRelative = false) { _properties.Add((propertyName, endValue, isRelative)); return this; }
-	public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false) { _properties.Add((propertyName, endValue, isRelative)); return this; }
 	public GoTweenConfig setEaseType(GoEaseType easeType) { _easeType = easeType; return this; }
 	public GoTweenConfig setUpdateType(GoUpdateType updateType) { _updateType = updateType; return this; }
 	public GoTweenConfig setId(int id) { _id = id; return this; }
 	public GoTweenConfig onComplete(Action<AbstractGoTween> onComplete) { _onComplete = onComplete; return this; }
-	public GoTweenConfig onStart(Action<AbstractGoTween> onStart) { _onStart = onStart; return this; }
 }
 
 /// <summary>Tweens properties of a target by name, reading their start values when it starts.</summary>
@@ -206,7 +177,6 @@ public class GoTween : AbstractGoTween
 		id = config._id;
 		easeType = config._easeType;
 		updateType = config._updateType;
-		setOnStartHandler(config._onStart);
 		setOnCompleteHandler(config._onComplete);
 	}
 
@@ -236,7 +206,6 @@ public class GoTween : AbstractGoTween
 			case float f: return f + (float)b;
 			case int i: return i + (int)b;
 			case Vector3 v: return v + (Vector3)b;
-			case Color c: var d = (Color)b; return new Color(c.r + d.r, c.g + d.g, c.b + d.b, c.a + d.a);
 			default: throw new ArgumentException("GoKit: unsupported property type " + a.GetType());
 		}
 	}
@@ -248,7 +217,6 @@ public class GoTween : AbstractGoTween
 			case float f: return f + ((float)b - f) * t;
 			case int i: return (int)Math.Round(i + ((int)b - i) * t);
 			case Vector3 v: return Vector3.LerpUnclamped(v, (Vector3)b, t);
-			case Color c: var d = (Color)b; return new Color(c.r + (d.r - c.r) * t, c.g + (d.g - c.g) * t, c.b + (d.b - c.b) * t, c.a + (d.a - c.a) * t);
 			default: throw new ArgumentException("GoKit: unsupported property type " + a.GetType());
 		}
 	}
@@ -259,7 +227,6 @@ public class GoTweenCollectionConfig
 	internal Action<AbstractGoTween> _onComplete;
 	internal int _id;
 	public GoTweenCollectionConfig onComplete(Action<AbstractGoTween> onComplete) { _onComplete = onComplete; return this; }
-	public GoTweenCollectionConfig setId(int id) { _id = id; return this; }
 }
 
 /// <summary>Tweens and delays placed at start times; the collection drives each one.</summary>

@@ -10,7 +10,6 @@ public class UIWidget : MonoBehaviour
 {
 	public Color color { get; set; } = Color.white;
 	public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
-	public int depth { get; set; }
 }
 
 public class UILabel : UIWidget
@@ -22,7 +21,6 @@ public class UILabel : UIWidget
 	public string text { get { return _text; } set { _text = value ?? ""; } }
 	public int lineWidth { get; set; }
 	public bool shrinkToFit { get; set; }
-	public UIFont font { get; set; }
 
 	/// <summary>The text wrapped at lineWidth (in scaled glyph widths); the same text when it fits.</summary>
 	public string processedText
@@ -69,12 +67,10 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
 	public string spriteName { get; set; } = "";
-	public UIAtlas atlas { get; set; }
 }
 
 public class UIPanel : MonoBehaviour
 {
-	public float alpha { get; set; } = 1f;
 }
 
 public class UISlider : MonoBehaviour

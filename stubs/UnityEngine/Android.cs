@@ -37,8 +37,6 @@ namespace UnityEngine
 
 		public IntPtr GetRawObject() { return _handle; }
 
-		public IntPtr GetRawClass() { return _handle; }
-
 		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
 
 		public T Call<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, false, args)); }
@@ -46,8 +44,6 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
 
 		public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, true, args)); }
-
-		public T Get<T>(string fieldName) { return Wrap<T>(Member(fieldName, false)); }
 
 		public T GetStatic<T>(string fieldName) { return Wrap<T>(Member(fieldName, true)); }
 
@@ -120,7 +116,6 @@ namespace Stubs
 	[JavaClass("android.util.Log")]
 	public static class AndroidLog
 	{
-		public static int d(string tag, string message) { return Print("D", tag, message); }
 		public static int i(string tag, string message) { return Print("I", tag, message); }
 		public static int w(string tag, string message) { return Print("W", tag, message); }
 		public static int e(string tag, string message) { return Print("E", tag, message); }

@@ -36,14 +36,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object clone = Cloner.Clone(original);
-			Transform t = clone is GameObject go ? go.transform : ((Component)clone).transform;
-			t.position = position;
-			return clone;
-		}
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
 
 		public static void Destroy(Object obj) { Host.Destroy(obj, false); }
@@ -90,8 +82,6 @@ namespace UnityEngine
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy { get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-
-		public bool CompareTag(string tag) { return _tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -176,7 +166,6 @@ namespace UnityEngine
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 		public Collider collider { get { return _gameObject.collider; } }
 
-		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
@@ -210,21 +199,13 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 center { get; set; }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
-		public void StopCoroutine(Coroutine routine) { if(routine != null) routine._stopped = true; }
-
 		public void StopAllCoroutines() { Host.StopCoroutines(this); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -235,7 +216,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
 		public Vector3 localEulerAngles { get; set; }
-		public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
 		public int childCount { get { return _children.Count; } }
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
 
@@ -257,18 +237,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
-
-		public Vector3 position
-		{
-			get { return _parent == null ? localPosition : _parent.position + Vector3.Scale(_parent.lossyScale, localPosition); }
-			set { localPosition = _parent == null ? value : Vector3.Unscale(value - _parent.position, _parent.lossyScale); }
-		}
-
-		public Vector3 eulerAngles { get { return _parent == null ? localEulerAngles : _parent.eulerAngles + localEulerAngles; } set { localEulerAngles = _parent == null ? value : value - _parent.eulerAngles; } }
-
-		public void SetParent(Transform parent) { this.parent = parent; }
-
 		public Transform GetChild(int index) { return _children[index]; }
 
 		public Transform Find(string name)
@@ -281,8 +249,6 @@ namespace UnityEngine
 			}
 			return current;
 		}
-
-		public bool IsChildOf(Transform parent) { return this == parent || (_parent != null && _parent.IsChildOf(parent)); }
 
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 	}
@@ -301,9 +267,6 @@ namespace UnityEngine
 		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 
 	/// <summary>
 	/// Finds and calls Unity's message methods (any visibility, inherited included) by name, with the

@@ -18,10 +18,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double _time, _realtime;
-		public static float time { get { return (float)_time; } }
 		public static float realtimeSinceStartup { get { return (float)_realtime; } }
 		public static float deltaTime { get; internal set; }
-		public static float fixedDeltaTime { get { return Host.FrameStep; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
@@ -38,8 +36,6 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Host.LoadedLevel; } }
 		public static string loadedLevelName { get { return Host.LoadedLevel < 0 ? "" : Host.SceneNames[Host.LoadedLevel]; } }
 		public static int levelCount { get { return Host.SceneNames.Count; } }
-		public static bool isLoadingLevel { get { return Host.PendingLoad != null; } }
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
 
 		/// <summary>Recorded by the host; the device would open a browser or the store.</summary>
 		public static void OpenURL(string url)
@@ -66,7 +62,6 @@ namespace UnityEngine
 		public static int width { get; internal set; } = 1280;
 		public static int height { get; internal set; } = 720;
 		public static float dpi { get; internal set; } = 320f;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -135,7 +130,6 @@ namespace UnityEngine
 		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
 		internal TextAsset(byte[] bytes) { _bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
-		public byte[] bytes { get { return _bytes; } }
 	}
 
 	/// <summary>Reads the game's Resources folder (copied beside the build) through Stubs.Host.ResourcesPath.</summary>
@@ -200,14 +194,10 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	/// <summary>
@@ -218,14 +208,10 @@ namespace UnityEngine
 	{
 		private readonly Task<(byte[] body, string error)> _request;
 
-		public WWW(string url) : this(url, (byte[])null) { }
-
-		public WWW(string url, WWWForm form) : this(url, form?.data) { }
-
-		public WWW(string url, byte[] postData)
+		public WWW(string url)
 		{
 			this.url = url;
-			_request = Task.Run(() => Fetch(url, postData));
+			_request = Task.Run(() => Fetch(url));
 		}
 
 		public string url { get; private set; }
@@ -239,7 +225,7 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		private static async Task<(byte[], string)> Fetch(string url, byte[] postData)
+		private static async Task<(byte[], string)> Fetch(string url)
 		{
 			try
 			{
@@ -251,7 +237,7 @@ namespace UnityEngine
 				var handler = new HttpClientHandler { UseProxy = Host.HttpProxy != null, Proxy = Host.HttpProxy == null ? null : new WebProxy(Host.HttpProxy) };
 				using(var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) })
 				{
-					HttpResponseMessage response = postData == null ? await client.GetAsync(url) : await client.PostAsync(url, new ByteArrayContent(postData));
+					HttpResponseMessage response = await client.GetAsync(url);
 					byte[] body = await response.Content.ReadAsByteArrayAsync();
 					return (body, response.IsSuccessStatusCode ? null : string.Format("{0} {1}", (int)response.StatusCode, response.ReasonPhrase));
 				}
@@ -263,13 +249,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWWForm
-	{
-		private readonly List<string> _fields = new List<string>();
-		public void AddField(string fieldName, string value) { _fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value)); }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", _fields)); } }
-	}
-
 	/// <summary>Writes to the console through Stubs.Host.Print.</summary>
 	public static class Debug
 	{
@@ -277,7 +256,6 @@ namespace UnityEngine
 		public static void Log(object message) { Host.Print(message?.ToString() ?? "Null"); }
 		public static void LogWarning(object message) { Host.Print("Warning: " + message); }
 		public static void LogError(object message) { Host.Print("Error: " + message); }
-		public static void LogException(Exception exception) { Host.Print("Exception: " + exception); }
 	}
 
 	/// <summary>The platform's social sign-in and leaderboards: a plain stand-in that signs in the local user.</summary>
@@ -290,7 +268,6 @@ namespace UnityEngine
 		public class LocalUser
 		{
 			public bool authenticated { get; internal set; }
-			public string userName { get { return authenticated ? "Player" : ""; } }
 
 			public void Authenticate(Action<bool> callback)
 			{
@@ -311,8 +288,6 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture { }
