@@ -51,9 +51,9 @@ public class MenuPage : MonoBehaviour
     {
         get
         {
-            for (Transform current = transform; _uiRoot == null && current != null; current = current.parent)
+            if (_uiRoot == null)
             {
-                _uiRoot = current.GetComponent<UIRoot>();
+                _uiRoot = GetComponentInParent<UIRoot>();
             }
             return _uiRoot;
         }

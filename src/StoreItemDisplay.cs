@@ -37,11 +37,7 @@ public class StoreItemDisplay : MonoBehaviour, IScrollableMenuElement
     public void Initialize(StoreItemWrapper storeItemWrapper)
     {
         StoreItemWrapper = storeItemWrapper;
-        MenuPage page = null;
-        for (Transform current = transform; page == null && current != null; current = current.parent)
-        {
-            page = current.GetComponent<MenuPage>();
-        }
+        MenuPage page = GetComponentInParent<MenuPage>();
         _button.EventTarget = page != null ? page.gameObject : null;
         _button._functionName = "ItemButton_Click";
         _button.Context = (Action)storeItemWrapper.Execute;

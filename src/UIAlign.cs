@@ -13,21 +13,11 @@ public class UIAlign : MonoBehaviour {
 	}
 	
 	public void Align() {
-		UIRoot root = GetComponentInParentOrSelf<UIRoot>();
+		UIRoot root = GetComponentInParent<UIRoot>();
 		if(root == null) {
 			return;
 		}
 		Vector2 screen = root.GetScaledScreenDimensions();
 		transform.SetLocalPosition(RelativeOffset.x * screen.x, RelativeOffset.y * screen.y);
-	}
-	
-	private T GetComponentInParentOrSelf<T>() where T : Component {
-		for(Transform current = transform; current != null; current = current.parent) {
-			T component = current.GetComponent<T>();
-			if(component != null) {
-				return component;
-			}
-		}
-		return null;
 	}
 }

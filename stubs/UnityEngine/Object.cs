@@ -170,6 +170,17 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
+
+		/// <summary>The component on this object or the nearest parent that has one.</summary>
+		public T GetComponentInParent<T>()
+		{
+			for(Transform current = transform; current != null; current = current.parent)
+			{
+				T found = current.GetComponent<T>();
+				if(found != null) return found;
+			}
+			return default(T);
+		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
