@@ -60,11 +60,15 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>, ISkynetM
 	
 	#region Store Handler
 	/// <summary>
-	/// The test bench in the editor; on the device the handler the STORE_HANDLER setting names. A
-	/// later settings update naming another one replaces it.
+	/// The handler the STORE_HANDLER setting names: on the device one of the billing channels; in the
+	/// editor the test bench, unless the setting names the local store. A later settings update
+	/// naming another one replaces it.
 	/// </summary>
 	private void SetupStoreHandler() {
-		string handlerName = Application.isEditor ? typeof(ProductStoreHandlerTestBench).Name : SettingsManager.GetString("STORE_HANDLER", _defaultStoreHandler);
+		string handlerName = SettingsManager.GetString("STORE_HANDLER", _defaultStoreHandler);
+		if(Application.isEditor && handlerName != typeof(ProductStoreHandlerLocal).Name) {
+			handlerName = typeof(ProductStoreHandlerTestBench).Name;
+		}
 		if(_storeHandler != null) {
 			if(_storeHandler.GetType().Name == handlerName) {
 				return;

@@ -42,16 +42,20 @@ public static class SkynetConfigurationAndroid {
 	
 	/// <summary>
 	/// Every store channel of the Android build; PurchaseManager sets up the one a setting names.
+	/// The two simulated stores are the editor's only.
 	/// </summary>
 	public static IProductStoreHandler[] GetProductStoreHandlers() {
-		return new IProductStoreHandler[] {
+		var handlers = new List<IProductStoreHandler> {
 			new ChinaEGamePayStoreHandle(),
 			new ChinaMobileSMSStoreHandler(),
 			new ChinaMobileGameStoreHandler(),
-			new ChinaJSPayStoreHandler(),
-			new ProductStoreHandlerLocal(),
-			new ProductStoreHandlerTestBench()
+			new ChinaJSPayStoreHandler()
 		};
+		if(Application.isEditor) {
+			handlers.Add(new ProductStoreHandlerLocal());
+			handlers.Add(new ProductStoreHandlerTestBench());
+		}
+		return handlers.ToArray();
 	}
 	
 	#endregion

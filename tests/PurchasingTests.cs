@@ -148,9 +148,11 @@ public class PurchasingTests : HostTest
 	[InlineData("ChinaJSPayStoreHandler", 10, "OnPurchaseFail(1,000 coins)", "OnPurchaseSuccess(1,000 coins)")]
 	public void EachStoreChannelLoadsProductsAndCreditsOnlyPaidPacks(string handler, int productCount, string unpaidAnswer, string paidAnswer)
 	{
+		Application.isEditor = handler.StartsWith("ProductStoreHandler");
 		SettingsManager.SetString("STORE_HANDLER", handler);
 		PurchaseManager purchases = Managers();
 		Host.Run(1.5f);
+		Assert.Equal(handler, purchases.StoreHandler.GetType().Name);
 		Assert.True(purchases.StoreHandler.IsAvailable);
 		StoreProduct[] products = null;
 		purchases.LoadProducts(loaded => products = loaded);
@@ -175,6 +177,16 @@ public class PurchasingTests : HostTest
 			Assert.True(Logged(unpaidAnswer));
 			Assert.True(Logged(paidAnswer));
 		}
+	}
+
+	[Fact]
+	public void OnTheDeviceTheSettingCannotPickASimulatedStore()
+	{
+		SettingsManager.SetString("STORE_HANDLER", "ProductStoreHandlerTestBench");
+		PurchaseManager purchases = Managers();
+		Host.Run(1.5f);
+		Assert.Null(purchases.StoreHandler);
+		Assert.True(Logged("No store handler named ProductStoreHandlerTestBench"));
 	}
 
 	[Fact]
