@@ -46,6 +46,7 @@ public static class Scenes
 		Scene.Add<MenuPageMain>("Main", page =>
 		{
 			Scene.Fill(page);
+			Scene.Add<UILabel>("notifierNumberLabel", null, page._notifierNumberSprite.transform);
 			page._buttonOpenClose.AddComponent<BoxCollider>();
 			page._musicTrackName = "MenuMusic";
 			foreach(MenuPageMain.TweenConfigParameters tween in new[] { page._panelCloseTween, page._buttonOpenCloseAppearTopTween, page._buttonOpenCloseAppearBottomTween, page._buttonOpenCloseHintStartTween, page._buttonOpenCloseHintEndTween })

@@ -86,9 +86,7 @@ public class ItemTypeDataStore {
 			}
             IsLoaded = true;
 		}
-		// The counts add one to elementIndex, so a list of 3 elements with none skipped reports 4
-		// of 4.
-		Log.Debug(this, "Succesfully loaded {0:N0} ItemTypeData configuration items out of {1:N0} elements", (elementIndex + 1 - elementsSkipped), (elementIndex + 1));
+		Log.Debug(this, "Succesfully loaded {0:N0} ItemTypeData configuration items out of {1:N0} elements", (elementIndex - elementsSkipped), elementIndex);
 		yield break;
 	}
 	

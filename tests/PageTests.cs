@@ -48,7 +48,7 @@ public class PageTests : HostTest
 		Assert.True(main._startHint.IsFlashing);
 		Assert.True(main._notifierNumberSprite.gameObject.activeSelf);
 		Assert.True(MenuPageMain.IsVisible);
-		Assert.Equal(2, MenuPageScrollStore.GetCurrentlyAffordableItemsNotifierNumber());
+		Assert.Equal("2", main._notifierNumberSprite.GetComponentsInChildren<UILabel>(true).Single().text);
 	}
 
 	[Fact]

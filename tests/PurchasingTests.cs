@@ -20,7 +20,7 @@ public class PurchasingTests : HostTest
 		Assert.Equal(300, ItemType.WeaponKatana.GetCost());
 		Assert.Equal("Super Jump", ItemType.SkillJump.GetName());
 		Assert.Equal(3, ItemType.SkillJump.GetUpgradeLevelsCount());
-		Assert.True(SpinWait.SpinUntil(() => Logged("BG - ItemTypeDataStore: Succesfully loaded 10 ItemTypeData configuration items out of 10 elements"), 2000));
+		Assert.True(SpinWait.SpinUntil(() => Logged("BG - ItemTypeDataStore: Succesfully loaded 9 ItemTypeData configuration items out of 9 elements"), 2000));
 
 		typeof(ItemTypeDataStore).GetProperty("IsLoaded").SetValue(null, false);
 		SettingsManager.SetRemoteSettings(@"{""ITEM_TYPE_DATA_CONFIGURATION"": [
@@ -33,6 +33,7 @@ public class PurchasingTests : HostTest
 		Assert.Null(ItemType.WeaponKatana.GetData());
 		Assert.True(Logged("Found duplicate ItemTypeData entry for ItemType Revive"));
 		Assert.True(Logged("Failed parsing ItemTypeData ArrayList json on element index 2"));
+		Assert.True(Logged("Succesfully loaded 1 ItemTypeData configuration items out of 3 elements"));
 
 		typeof(ItemTypeDataStore).GetProperty("IsLoaded").SetValue(null, false);
 		new ItemTypeDataStore().Rebuild(new TextAsset("[]"));
