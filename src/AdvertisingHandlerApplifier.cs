@@ -159,11 +159,17 @@ public class AdvertisingHandlerApplifier : IAdvertisingHandler
     }
 
     /// <summary>
-    /// The skipped flag is only logged, so a skipped video still pays out.
+    /// A skipped video pays nothing; the listeners get null, as when no video could be shown.
     /// </summary>
     private void ApplifierImpactManager_OnCompletedVideoWithRewardItemKey( string rewardItemKey, bool skipped )
     {
         Log.Debug(this, "ApplifierImpactManager_OnCompletedVideoWithRewardItemKey(rewardItemKey: {0}, skipped: {1})", rewardItemKey, skipped);
+        if ( skipped )
+        {
+            _processRewardItemForShowingVideoAndNotifyCallback = null;
+            AdvertisingManager.OnVideoFinished.TryCall( null );
+            return;
+        }
         var rewardItem = new RewardItem(rewardItemKey); 
         // An unknown key falls back to Coins200 so the player always gets a reward.
         if ( !rewardItem.IsValid )

@@ -9,8 +9,8 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
 
     private bool _hasInitialized = false;
     /// <summary>
-    /// Each request flag is set once and never cleared, so only the first CacheInterstital or
-    /// CacheMoreGames call reaches the SDK.
+    /// Each request flag is set by a cache call and cleared when the ad is shown or fails, so only
+    /// one request is out at a time.
     /// </summary>
     private bool _hasRequestedToCacheInterstitals = false;
     private bool _hasRequestedToCacheMoreGames = false;
@@ -112,8 +112,7 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
     }
 
     /// <summary>
-    /// Once the first request has gone out, later calls do nothing, even after the cached ad has
-    /// been shown.
+    /// While a request is out or its ad is waiting to be shown, later calls do nothing.
     /// </summary>
     public void CacheInterstital(AdvertisingPoint advertisingPoint) {
         if (_hasRequestedToCacheInterstitals == false) {
@@ -179,8 +178,9 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
 
     void ITapForTapAppWall.OnShow() {
         // Showing uses up the cached wall, so HasCachedMoreGames reports false until another wall
-        // is received.
+        // is received, and CacheMoreGames may ask for one again.
         _hasCachedMoreGames = false;
+        _hasRequestedToCacheMoreGames = false;
     }
 
     void ITapForTapAppWall.OnTap() {
@@ -190,10 +190,11 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
     }
 
     /// <summary>
-    /// A failure leaves the request flag set, so CacheMoreGames will not ask the SDK again.
+    /// A failure clears the request flag, so CacheMoreGames may ask the SDK again.
     /// </summary>
     void ITapForTapAppWall.OnFail(string reason) {
         Log.Warning(this, "Unable to cache More Games: {0}", reason);
+        _hasRequestedToCacheMoreGames = false;
     }
 
     #endregion
@@ -206,6 +207,7 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
 
     void ITapForTapInterstitial.OnShow() {
         _hasCachedInterstitial = false;
+        _hasRequestedToCacheInterstitals = false;
     }
 
     void ITapForTapInterstitial.OnTap() {
@@ -216,6 +218,7 @@ public class AdvertisingHandlerTapForTap : ITapForTapInterstitial, ITapForTapApp
 
     void ITapForTapInterstitial.OnFail(string reason) {
         Log.Warning(this, "Unable to cache Interstitial: {0}", reason);
+        _hasRequestedToCacheInterstitals = false;
     }
 
     #endregion

@@ -88,7 +88,7 @@ public class AtlasReferenceMap : SingletonMonoBehaviour<AtlasReferenceMap>
 			if(_textureAtlasReference != null)
 			{
 				_textureAtlasReference.replacement = _parent._emptyTextureAtlas;
-				_textureAtlas.UnloadTexture();
+				if(_textureAtlas != null) _textureAtlas.UnloadTexture();
 			}
 			if(_fontAtlasReference != null)
 			{
@@ -121,8 +121,8 @@ public class AtlasReferenceMap : SingletonMonoBehaviour<AtlasReferenceMap>
 					// The font reuses the texture reloaded by the paired atlas rather than loading
 					// its own copy.
 					_fontAtlas.material.mainTexture = _textureAtlas.spriteMaterial.mainTexture;
-					_fontAtlasReference.replacement = _fontAtlas;
 				}
+				_fontAtlasReference.replacement = _fontAtlas;
 			}
 			_isAtlasLoaded = true;
 		}

@@ -76,7 +76,14 @@ public class ButtonGameOverMonetize : ButtonGameOverBase
 		// The mode only rotates on a menu refresh and when the cycle setting is 1, its default.
 		bool cycle = isMenuRefresh && SettingsManager.GetInt("GAME_OVER_CYCLE_MONETIZE_BUTTON", 1) == 1;
 		Mode mode = ChooseNextMode(cycle);
-		Action<bool> setDisplay = SetCoinDoublerDisplay;
+		Action<bool> setDisplay = null;
+		switch(mode)
+		{
+		case Mode.CoinDoubler: setDisplay = SetCoinDoublerDisplay; break;
+		case Mode.WatchVideo: setDisplay = SetVideoDisplay; break;
+		case Mode.FacebookLike: setDisplay = SetFacebookLikeDisplay; break;
+		case Mode.InviteFriends: setDisplay = SetInviteFriendsDisplay; break;
+		}
 		// Only fades when the mode really changes.
 		setDisplay.TryCall(animate && !(_currentMode == mode));
 		_currentMode = mode;
@@ -141,7 +148,13 @@ public class ButtonGameOverMonetize : ButtonGameOverBase
 	private void Button_Click()
 	{
 		Log.Error(this, "Button_Click({0})", _currentMode);
-		CoinDoubler_Click();
+		switch(_currentMode)
+		{
+		case Mode.CoinDoubler: CoinDoubler_Click(); break;
+		case Mode.WatchVideo: Video_Click(); break;
+		case Mode.FacebookLike: FacebookLike_Click(); break;
+		case Mode.InviteFriends: InviteFriends_Click(); break;
+		}
 	}
 	
 	private void AuthenticateScoreManagerPlayerAndCall(Action action)

@@ -32,7 +32,7 @@ public class CheckFirstTimeInstall : MonoBehaviour
 
 	IEnumerator SendInformation()
 	{
-		string requestUrl = "http://dataapi.example/data_api/appinfo.php?appid=1&uinfo={0}&uid={1}&idfa={2}";
+		string requestUrl = "https://dataapi.example/data_api/appinfo.php?appid=1&uinfo={0}&uid={1}&idfa={2}";
 		requestUrl = string.Format(requestUrl, GetMacAddress(), GetUid(), GetIdfa());
 
 		WWW w = new WWW(requestUrl);
@@ -45,6 +45,7 @@ public class CheckFirstTimeInstall : MonoBehaviour
 			PlayerPrefs.SetInt("FirstInstallCheck",1);
 			PlayerPrefs.Save();
 		}
+		w.Dispose();
 		Destroy(this.gameObject);
 	}
 

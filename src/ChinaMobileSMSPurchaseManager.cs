@@ -53,6 +53,7 @@ public class ChinaMobileSMSPurchaseManager : MonoBehaviour
 		
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		jc.Dispose();
 
 		iapManagerObject.Call("SetInitCallback","ChinaMobileSMSPurchaseManager","OnInitSuccess");
 		Debug.Log("setup callback in unity");

@@ -54,9 +54,9 @@ public class CommonFixedPositionContainer : MonoBehaviour
 	private void SetChildPosition()
 	{
 		int childCount = itemsParent.transform.childCount;
-		// Assumes positions has at least as many entries as there are children; a child added
-		// after capture overruns the array.
-		for(int i = 0; i < childCount; i++)
+		// Children beyond the captured positions, as when one was added after the capture, are left
+		// alone.
+		for(int i = 0; i < childCount && i < positions.Length; i++)
 		{
 			itemsParent.transform.GetChild(i).localPosition = positions[i];
 		}

@@ -39,6 +39,11 @@ public class FPS : MonoBehaviour
 		PerformanceManager.OnFrameRateUpdated = PerformanceManager_OnFrameRateUpdated;
 	}
 	
+	void OnDestroy()
+	{
+		PerformanceManager.OnFrameRateUpdated -= PerformanceManager_OnFrameRateUpdated;
+	}
+	
 	void PerformanceManager_OnFrameRateUpdated (float frameRateCurrent, float frameRateAverage)
 	{
 		if(_showLevelName)

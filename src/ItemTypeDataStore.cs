@@ -83,6 +83,7 @@ public class ItemTypeDataStore {
 				}
 			} catch(Exception ex) {
 				Log.Error(this, "Error parsing ItemTypeData ArrayList json on element index {0}: {1}", elementIndex, ex);
+				yield break;
 			}
             IsLoaded = true;
 		}

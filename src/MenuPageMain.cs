@@ -160,7 +160,7 @@ public class MenuPageMain : MenuPage
     {
         _isContainerHidden = false;
         _isContainerAnimatingIn = false;
-        transform.localPosition = Vector3.zero;
+        _sideMenuPanel.transform.localPosition = Vector3.zero;
         _openCloseButtonRotation = OPEN_CLOSE_BUTTON_ROTATION_INITIAL;
         _buttonOpenClose.transform.localEulerAngles = new Vector3(OPEN_CLOSE_BUTTON_ROTATION_INITIAL, 0f, 0f);
         _buttonOpenClose.collider.enabled = true;
@@ -327,6 +327,7 @@ public class MenuPageMain : MenuPage
     protected override void OnBeforeHide(MenuPageStackDirection direction)
     {
         base.OnBeforeHide(direction);
+        IsVisible = false;
 
         // Closes the setup dialog too, so it never outlives the main page.
         MenuPageManager.GetMenuPageInstance<MenuPageMainSetup>().Hide(MenuPageStackDirection.Forward);

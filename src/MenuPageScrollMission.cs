@@ -400,6 +400,7 @@ public class MenuPageScrollMission : MenuPageScroll
 			// _lastMission keeps the finished mission for the reward steps once TryLoadNextMission
 			// replaces CurrentMission. While it is set, the skip and skip-hint paths do nothing.
 			_lastMission = SingletonMonoBehaviour<MissionManager>.instance.CurrentMission;
+			bool wasRewarded = _lastMission.HasPlayerBeenRewarded;
 			if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.IsLocalMission)
 			{
 				// Only local missions raise the player level.
@@ -410,9 +411,9 @@ public class MenuPageScrollMission : MenuPageScroll
 			// progress from this run.
 			SingletonMonoBehaviour<StatisticsManager>.instance.ResetCurrentStatistics();
 			SingletonMonoBehaviour<MissionManager>.instance.TryLoadNextMission();
-			// This checks the mission after the load. If none was loaded, CurrentMission is still
-			// the finished one and is already rewarded, so the reward screens are skipped.
-			if (!SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.HasPlayerBeenRewarded)
+			// The reward screens show for a newly loaded mission, and for the last mission the first
+			// time it is finished; a last mission finished again only shows its tasks once more.
+			if (!SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.HasPlayerBeenRewarded || !wasRewarded)
 			{
 				goTweenChain.setOnCompleteHandler(delegate
 				{
@@ -763,7 +764,7 @@ public class MenuPageScrollMission : MenuPageScroll
 
 	private void ButtonNext_Click()
 	{
-		MenuPageManager.ShowMenu("GameOver");
+		ProcessDisplayState(_displayState);
 	}
 
 	private void ButtonSkipMissionTask1_Click()

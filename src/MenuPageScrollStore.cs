@@ -66,8 +66,8 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
     public override void ChangeTab(string tabName)
     {
         // Purchase packs come from the store at runtime, so the StoreProducts tab is filled lazily
-        // on its first open.
-        if (tabName == "StoreProducts" && _storeProducts.Length == 0)
+        // on its first open, even when TryShowAtStoreProductsTab has loaded the products already.
+        if (tabName == "StoreProducts")
         {
             var tabConfig = GetTabConfiguration("StoreProducts");
             if (tabConfig.Elements.Count == 0)
@@ -129,7 +129,7 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
                 }
                 // Header is read after the items so it is only added when at least one item
                 // survived filtering.
-                string headerText = category[objectKey = "Header"].ToString();
+                string headerText = category[objectKey = "Header"] as string;
                 if (string.IsNullOrEmpty(headerText) || itemCount <= 0)
                 {
                     continue;
@@ -167,7 +167,7 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
             SKU = SKU.Substring(0, separatorIndex);
             if (EnumUtil.IsDefinedCaseInsensitive(typeof(IconType), value))
             {
-                storeProductIconType = (IconType)Enum.Parse(typeof(IconType), value);
+                storeProductIconType = (IconType)Enum.Parse(typeof(IconType), value, true);
             }
         }
         // SKU matching ignores case and returns the first product found.
@@ -213,7 +213,7 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
         }
         else if (EnumUtil.IsDefinedCaseInsensitive(typeof(ItemType), item))
         {
-            storeItemWrapper = new StoreItemWrapperItemType((ItemType)Enum.Parse(typeof(ItemType), item));
+            storeItemWrapper = new StoreItemWrapperItemType((ItemType)Enum.Parse(typeof(ItemType), item, true));
         }
         else if (TryGetStoreProductBySKU(item, out storeProduct, out storeProductIconType))
         {

@@ -61,7 +61,7 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
                 int itemCount = 0;
 
 
-                string headerText = category[objectKey = "Header"].ToString();
+                string headerText = category[objectKey = "Header"] as string;
 
                 if (!string.IsNullOrEmpty(headerText))
                 {
@@ -112,7 +112,7 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
             SKU = SKU.Substring(0, separatorIndex);
             if (EnumUtil.IsDefinedCaseInsensitive(typeof(IconType), value))
             {
-                storeProductIconType = (IconType)Enum.Parse(typeof(IconType), value);
+                storeProductIconType = (IconType)Enum.Parse(typeof(IconType), value, true);
             }
         }
         storeProduct = _storeProducts.Where((StoreProduct item) => string.Compare(item.SKU, SKU, ignoreCase: true) == 0).FirstOrDefault();
@@ -155,7 +155,7 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
         }
         else if (EnumUtil.IsDefinedCaseInsensitive(typeof(ItemType), item))
         {
-            storeItemWrapper = new StoreItemWrapperItemType((ItemType)Enum.Parse(typeof(ItemType), item));
+            storeItemWrapper = new StoreItemWrapperItemType((ItemType)Enum.Parse(typeof(ItemType), item, true));
         }
         else if (TryGetStoreProductBySKU(item, out storeProduct, out storeProductIconType))
         {

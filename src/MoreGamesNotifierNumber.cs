@@ -25,7 +25,7 @@ public static class MoreGamesNotifierNumber
 	static int GetDaysSinceLastShow()
 	{
 		DateTime lastAvaliableDate = GetLastHideDate();
-		TimeSpan passedTime = DateTime.Now.Subtract(lastAvaliableDate);
+		TimeSpan passedTime = DateTime.UtcNow.Subtract(lastAvaliableDate);
 
 		return (int)passedTime.TotalDays;
 	}

@@ -89,14 +89,29 @@ public class AdvertisingTests : HostTest
 		Assert.True(AdvertisingManager.ShowInterstitialAfterCached(AdvertisingPoint.main_menu, () => callbacks++));
 		Host.Run(0.2f);
 		Assert.Equal(2, callbacks);
-		Host.Run(0.1f);
+		Host.Run(1.1f);
 		Assert.True(AdvertisingManager.ShowInterstitialAfterCached(AdvertisingPoint.main_menu, () => callbacks++));
-		Host.Run(4.8f);
-		Assert.Equal(2, callbacks);
-		Host.Run(0.4f);
+		Host.Run(0.2f);
 		Assert.Equal(3, callbacks);
+		Assert.Equal(2, Count("Ads: TapForTap prepare interstitial"));
+
+		TapForTap.FailReason = "No fill";
+		try
+		{
+			Assert.True(AdvertisingManager.ShowInterstitialAfterCached(AdvertisingPoint.main_menu, () => callbacks++));
+			Host.Run(4.8f);
+			Assert.Equal(3, callbacks);
+			Host.Run(0.4f);
+			Assert.Equal(4, callbacks);
+		}
+		finally
+		{
+			TapForTap.FailReason = null;
+		}
 		Assert.True(Logged("Timed out after 5 seconds while trying to cache advertising point main_menu for advertising system TapForTap"));
-		Assert.Equal(1, Count("Ads: TapForTap prepare interstitial"));
+		Assert.True(AdvertisingManager.ShowInterstitialAfterCached(AdvertisingPoint.main_menu, () => callbacks++));
+		Host.Run(0.2f);
+		Assert.Equal(5, callbacks);
 	}
 
 	[Theory]
@@ -144,6 +159,27 @@ public class AdvertisingTests : HostTest
 	}
 
 	[Fact]
+	public void ASkippedVideoPaysNothing()
+	{
+		PurchaseManager purchases = Ads("None", "ApplifierImpact");
+		var finished = new List<RewardItem>();
+		AdvertisingManager.OnVideoFinished = finished.Add;
+		UnityAds.Skipped = true;
+		try
+		{
+			Assert.True(AdvertisingManager.ShowVideo());
+			Host.Run(0.1f);
+		}
+		finally
+		{
+			UnityAds.Skipped = false;
+			AdvertisingManager.OnVideoFinished = null;
+		}
+		Assert.Null(Assert.Single(finished));
+		Assert.Equal(0, purchases.GetCurrencyBalance(CurrencyType.Coins));
+	}
+
+	[Fact]
 	public void MoreGamesShowThroughTheChosenNetworkAndTapForTapAsksFirst()
 	{
 		Ads("None", "None", "TapForTap");
@@ -154,6 +190,9 @@ public class AdvertisingTests : HostTest
 		Assert.True(AdvertisingManager.ShowMoreGames());
 		Host.Run(0.1f);
 		Assert.Equal(1, Count("Ads: TapForTap app wall"));
+		Assert.True(AdvertisingManager.ShowMoreGames());
+		Host.Run(0.1f);
+		Assert.Equal(2, Count("Ads: TapForTap prepare app wall"));
 
 		SettingsManager.SetString("ADVERTISING_SYSTEM_MORE_SCREEN", "ChartBoost");
 		Assert.True(AdvertisingManager.ShowMoreGames());

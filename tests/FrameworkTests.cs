@@ -88,20 +88,22 @@ public class FrameworkTests : HostTest
 			Host.HttpProxy = failing.Url;
 			var check = Scene.Add<CheckFirstTimeInstall>("Check");
 			Host.Frames(3);
-			Assert.StartsWith("GET http://dataapi.example/data_api/appinfo.php?appid=1&", Assert.Single(failing.Requests));
+			Assert.Equal("CONNECT dataapi.example:443 HTTP/1.1", Assert.Single(failing.Requests));
 			Assert.False(PlayerPrefs.HasKey("FirstInstallCheck"));
 			Assert.True(check == null);
 		}
-		using(var accepting = new LoopbackResponder(200, "ok"))
+		using(var accepting = new LoopbackResponder(200, "ok", "dataapi.example"))
 		{
 			Host.HttpProxy = accepting.Url;
+			Host.TrustedCertificate = accepting.Certificate;
 			Scene.Add<CheckFirstTimeInstall>("Check");
 			Host.Frames(3);
 			Assert.Equal(1, PlayerPrefs.GetInt("FirstInstallCheck"));
 
 			var again = Scene.Add<CheckFirstTimeInstall>("Check");
 			Host.Frames(3);
-			Assert.Single(accepting.Requests);
+			Assert.Equal(2, accepting.Requests.Count);
+			Assert.StartsWith("GET /data_api/appinfo.php?appid=1&", accepting.Requests[1]);
 			Assert.True(again == null);
 		}
 	}

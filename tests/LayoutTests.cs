@@ -55,8 +55,7 @@ public class LayoutTests : HostTest
 		container.transform.GetChild(0).localPosition = Vector3.one;
 		container.setChildPostionNow = true;
 		Host.Frame();
-		Assert.IsType<System.IndexOutOfRangeException>(Assert.Single(Host.Exceptions));
-		Host.Exceptions.Clear();
+		Assert.Equal(Vector3.zero, container.transform.GetChild(0).localPosition);
 	}
 
 	[Fact]

@@ -90,6 +90,7 @@ public class PageTests : HostTest
 		Ui();
 		Send("Main", "ButtonStore_Click");
 		Assert.Equal("Store", Showing());
+		Assert.False(MenuPageMain.IsVisible);
 		Send("Store", "ButtonBack_Click");
 		Assert.Equal("Main", Showing());
 		Send("Main", "ButtonHelp_Click");
@@ -227,6 +228,24 @@ public class PageTests : HostTest
 
 		Host.Run(6f);
 		Send("Mission", "ButtonNext_Click");
+		Assert.Equal("Mission", Showing());
+		Assert.Equal("Gearing up", page._missionTaskMissionName.text);
+		Host.Run(6f);
+		Send("Mission", "ButtonNext_Click");
+		Assert.Equal("GameOver", Showing());
+	}
+
+	[Fact]
+	public void TheLastMissionGivesItsRewardWhenFinished()
+	{
+		SettingsManager.SetInt("MISSION_CURRENT", 3);
+		for(int task = 0; task < 3; task++) SettingsManager.SetInt("MISSION_3_TASK_" + task + "_COMPLETE", 1);
+		Ui();
+		MenuPageScrollMission page = Page<MenuPageScrollMission>();
+		Fall(10);
+		Host.Run(3f);
+		Assert.True(Purchases.GetIsPurchased(ItemType.SkillJump, 2));
+		Send("Mission", "ButtonNext_Click");
 		Assert.Equal("GameOver", Showing());
 	}
 
@@ -288,11 +307,11 @@ public class PageTests : HostTest
 	[Fact]
 	public void StoreTabsFillFromTheConfigurationAndItemsAreBoughtFromTheirDisplays()
 	{
-		SettingsManager.SetString("STORE_CONFIGURATION", "{\"Tabs\": {\"Items\": {\"Categories\": [ {\"Header\": \"EMPTY\", \"Items\": [\"Nothing\"]}, {\"Header\": \"MENU_GENERIC_CATEGORY_SKILLS\", \"Items\": [\"SkillJump\", \"Unknown\", \"SkillMagnet\"]} ]}, \"StoreProducts\": {\"Categories\": [ {\"Header\": \"\", \"Items\": [\"zombitsucoins1000,Coins\"]} ]}, \"Free\": {\"Categories\": []}}}");
+		SettingsManager.SetString("STORE_CONFIGURATION", "{\"Tabs\": {\"Items\": {\"Categories\": [ {\"Header\": \"EMPTY\", \"Items\": [\"Nothing\"]}, {\"Header\": \"MENU_GENERIC_CATEGORY_SKILLS\", \"Items\": [\"skillJump\", \"Unknown\", \"SkillMagnet\"]}, {\"Items\": [\"PowerupShield\"]} ]}, \"StoreProducts\": {\"Categories\": [ {\"Header\": \"\", \"Items\": [\"zombitsucoins1000,coins\"]} ]}, \"Free\": {\"Categories\": []}}}");
 		Ui();
 		MenuPageScrollStore store = Page<MenuPageScrollStore>();
 		List<IScrollableMenuElement> items = store.GetTabConfiguration("Items").Elements;
-		Assert.Equal(3, items.Count);
+		Assert.Equal(4, items.Count);
 		Assert.IsType<ScrollableMenuCategoryHeader>(items[0]);
 		Assert.True(Logged("Unable to find store item display match for item Unknown"));
 
@@ -310,7 +329,9 @@ public class PageTests : HostTest
 		Assert.Equal("1,500 coins", jump._button._buttonLabel.text);
 
 		Assert.Empty(store.GetTabConfiguration("StoreProducts").Elements);
-		Send("Store", "ChangeTab", "StoreProducts");
+		Send("Store", "ButtonBack_Click");
+		Send("Toolbar", "ButtonAdd_Click");
+		Assert.Equal("StoreProducts", store.CurrentTab._name);
 		Assert.Equal("1,000 coins", ((StoreItemDisplay)Assert.Single(store.CurrentTab.Elements))._nameLabel.text);
 	}
 
@@ -351,8 +372,9 @@ public class PageTests : HostTest
 	}
 
 	[Fact]
-	public void MonetizeCardOffersTheCoinDoublerAndBuysItThroughTheStoreChannel()
+	public void MonetizeCardOffersTheCoinDoublerAndBuysItThroughTheStoreChannelThenAVideo()
 	{
+		SettingsManager.SetString("ADVERTISING_SYSTEM_VIDEO", "ApplifierImpact");
 		Ui();
 		var card = Resources.FindObjectsOfTypeAll(typeof(ButtonGameOverMonetize)).Cast<ButtonGameOverMonetize>().Single();
 		Fall(5);
@@ -377,5 +399,13 @@ public class PageTests : HostTest
 		Host.Run(1f);
 		Assert.True(Purchases.GetIsPurchased(ItemType.CoinDoubler));
 		Assert.True(Logged("Purchase of zombitsucoindoubler: Successful"));
+
+		Host.Run(1f);
+		Assert.Equal("Watch a video", card._labelHeaderBottom.text);
+		int coins = Purchases.GetCurrencyBalance(CurrencyType.Coins);
+		card.SendMessage("Button_Click");
+		Host.Run(1f);
+		Assert.Equal(coins + 200, Purchases.GetCurrencyBalance(CurrencyType.Coins));
+		Assert.Equal("Watch a video", card._labelHeaderBottom.text);
 	}
 }

@@ -38,7 +38,8 @@ public class UITests : HostTest
 		UIFont font = fontReference = new GameObject("FontReference").AddComponent<UIFont>();
 		return Scene.Add<AtlasReferenceMap>("Atlases", map => map._atlasPairs = new[] { new AtlasReferenceMap.AtlasPair {
 			_name = "Game", _textureAtlasReference = texture, _textureAtlasNameSD = "AtlasGame_SD", _textureAtlasNameHD = "AtlasGame_HD",
-			_fontAtlasReference = font, _fontAtlasNameSD = "FontGame_SD", _fontAtlasNameHD = "FontGame_HD" } });
+			_fontAtlasReference = font, _fontAtlasNameSD = "FontGame_SD", _fontAtlasNameHD = "FontGame_HD" }, new AtlasReferenceMap.AtlasPair {
+			_name = "Fonts", _fontAtlasReference = new GameObject("FontOnlyReference").AddComponent<UIFont>(), _fontAtlasNameSD = "FontGame_SD", _fontAtlasNameHD = "FontGame_HD" } });
 	}
 
 	[Fact]
@@ -66,6 +67,13 @@ public class UITests : HostTest
 		Assert.Same(hdFont, font.replacement);
 		Assert.NotNull(hdAtlas.spriteMaterial.mainTexture);
 		Assert.Same(hdAtlas.spriteMaterial.mainTexture, hdFont.material.mainTexture);
+
+		UIFont fontOnly = map._atlasPairs[1]._fontAtlasReference;
+		map.UnloadAtlasTexture("Fonts");
+		Assert.Same(map._emptyFontAtlas, fontOnly.replacement);
+		map.ReloadAtlasTexture("Fonts");
+		Assert.Same(hdFont, fontOnly.replacement);
+		Assert.NotNull(hdFont.material.mainTexture);
 	}
 
 	[Fact]

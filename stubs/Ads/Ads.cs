@@ -120,11 +120,19 @@ public static class TapForTap
 {
 	private static ITapForTapInterstitial _interstitialListener;
 	private static ITapForTapAppWall _appWallListener;
+	/// <summary>When set (by a test), interstitials fail to load with this reason.</summary>
+	public static string FailReason;
 
 	public static void initialize(string apiKey) { AdNetwork.Answer("TapForTap init " + apiKey, null); }
 	public static void setInterstitiallListener(ITapForTapInterstitial listener) { _interstitialListener = listener; }
 	public static void setAppWallListener(ITapForTapAppWall listener) { _appWallListener = listener; }
-	public static void PrepareInterstitial() { AdNetwork.Answer("TapForTap prepare interstitial", () => _interstitialListener?.OnReceive()); }
+
+	public static void PrepareInterstitial()
+	{
+		string failReason = FailReason;
+		AdNetwork.Answer("TapForTap prepare interstitial", () => { if(failReason == null) _interstitialListener?.OnReceive(); else _interstitialListener?.OnFail(failReason); });
+	}
+
 	public static void PrepareAppWall() { AdNetwork.Answer("TapForTap prepare app wall", () => _appWallListener?.OnReceive()); }
 
 	public static void ShowInterstitial()
@@ -155,6 +163,8 @@ public class UnityAds : MonoBehaviour
 
 	/// <summary>The reward as set on the network's dashboard.</summary>
 	public static string DefaultRewardItemKey = "Coins200";
+	/// <summary>Whether the player skips the videos shown (set by a test).</summary>
+	public static bool Skipped;
 	private static UnityAds _instance;
 	private static Action<string, bool> _videoCompleted;
 	private static string _rewardItemKey;
@@ -176,7 +186,7 @@ public class UnityAds : MonoBehaviour
 	{
 		if(!canShow()) return false;
 		string rewardItemKey = _rewardItemKey ?? DefaultRewardItemKey;
-		AdNetwork.Answer("UnityAds video", () => _videoCompleted?.Invoke(rewardItemKey, false));
+		AdNetwork.Answer("UnityAds video", () => _videoCompleted?.Invoke(rewardItemKey, Skipped));
 		return true;
 	}
 }

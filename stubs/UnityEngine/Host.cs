@@ -18,6 +18,8 @@ namespace Stubs
 		public static string PlayerPrefsPath;
 		public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string HttpProxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+		/// <summary>A certificate the device trusts besides the system's, as a test's server presents.</summary>
+		public static System.Security.Cryptography.X509Certificates.X509Certificate2 TrustedCertificate;
 		public static bool Echo = true;
 		public static bool QuitRequested;
 		public static readonly List<string> OpenedUrls = new List<string>();
@@ -417,6 +419,7 @@ namespace Stubs
 			Debug.isDebugBuild = true;
 			SetScreen(1280, 720, 320f);
 			HttpProxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+			TrustedCertificate = null;
 			QuitRequested = false;
 			Billing.Paid = false;
 			OpenedUrls.Clear();

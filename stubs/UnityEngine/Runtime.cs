@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -234,7 +235,8 @@ namespace UnityEngine
 					string path = new Uri(url).LocalPath;
 					return File.Exists(path) ? (File.ReadAllBytes(path), null) : (null, "Couldn't open file " + path);
 				}
-				var handler = new HttpClientHandler { UseProxy = Host.HttpProxy != null, Proxy = Host.HttpProxy == null ? null : new WebProxy(Host.HttpProxy) };
+				var handler = new HttpClientHandler { UseProxy = Host.HttpProxy != null, Proxy = Host.HttpProxy == null ? null : new WebProxy(Host.HttpProxy),
+					ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) => errors == SslPolicyErrors.None || errors == SslPolicyErrors.RemoteCertificateChainErrors && certificate.Equals(Host.TrustedCertificate) };
 				using(var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) })
 				{
 					HttpResponseMessage response = await client.GetAsync(url);
