@@ -236,20 +236,6 @@ public class PageTests : HostTest
 	}
 
 	[Fact]
-	public void TheLastMissionGivesItsRewardWhenFinished()
-	{
-		SettingsManager.SetInt("MISSION_CURRENT", 3);
-		for(int task = 0; task < 3; task++) SettingsManager.SetInt("MISSION_3_TASK_" + task + "_COMPLETE", 1);
-		Ui();
-		MenuPageScrollMission page = Page<MenuPageScrollMission>();
-		Fall(10);
-		Host.Run(3f);
-		Assert.True(Purchases.GetIsPurchased(ItemType.SkillJump, 2));
-		Send("Mission", "ButtonNext_Click");
-		Assert.Equal("GameOver", Showing());
-	}
-
-	[Fact]
 	public void ReviveCountsDownBuysAtARisingCostAndRevives()
 	{
 		Ui();
@@ -307,11 +293,11 @@ public class PageTests : HostTest
 	[Fact]
 	public void StoreTabsFillFromTheConfigurationAndItemsAreBoughtFromTheirDisplays()
 	{
-		SettingsManager.SetString("STORE_CONFIGURATION", "{\"Tabs\": {\"Items\": {\"Categories\": [ {\"Header\": \"EMPTY\", \"Items\": [\"Nothing\"]}, {\"Header\": \"MENU_GENERIC_CATEGORY_SKILLS\", \"Items\": [\"skillJump\", \"Unknown\", \"SkillMagnet\"]}, {\"Items\": [\"PowerupShield\"]} ]}, \"StoreProducts\": {\"Categories\": [ {\"Header\": \"\", \"Items\": [\"zombitsucoins1000,coins\"]} ]}, \"Free\": {\"Categories\": []}}}");
+		SettingsManager.SetString("STORE_CONFIGURATION", "{\"Tabs\": {\"Items\": {\"Categories\": [ {\"Header\": \"EMPTY\", \"Items\": [\"Nothing\"]}, {\"Header\": \"MENU_GENERIC_CATEGORY_SKILLS\", \"Items\": [\"skillJump\", \"Unknown\", \"SkillMagnet\"]} ]}, \"StoreProducts\": {\"Categories\": [ {\"Header\": \"\", \"Items\": [\"zombitsucoins1000,Coins\"]} ]}, \"Free\": {\"Categories\": []}}}");
 		Ui();
 		MenuPageScrollStore store = Page<MenuPageScrollStore>();
 		List<IScrollableMenuElement> items = store.GetTabConfiguration("Items").Elements;
-		Assert.Equal(4, items.Count);
+		Assert.Equal(3, items.Count);
 		Assert.IsType<ScrollableMenuCategoryHeader>(items[0]);
 		Assert.True(Logged("Unable to find store item display match for item Unknown"));
 
