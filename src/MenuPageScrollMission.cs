@@ -87,12 +87,12 @@ public class MenuPageScrollMission : MenuPageScroll
 
 	private CurrencyType _reviveCurrencyType = CurrencyType.Gems;
 
-	private Vector2 _missionRewardItemIconMaxDimensionsWithExtendedNameAndLevel = new Vector2(176f, 112f);
-
 	/// <summary>
 	/// Used only when the reward item shows a level or its name wraps, leaving room for the extra
 	/// label line.
 	/// </summary>
+	private Vector2 _missionRewardItemIconMaxDimensionsWithExtendedNameAndLevel = new Vector2(176f, 112f);
+
 	private HintDisplay _hintDisplayInstance;
 
 	/// <summary>
@@ -166,7 +166,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		_missionRewardCurrencyTitle.LocalizeText(_missionRewardCurrencyTitle.text, true, false);
 		// This checks the item title label, yet the scale read is the mission name's. If the title
 		// is missing, the name later scales to a zero vector.
-		if ((bool)_missionRewardItemTitle)
+		if (_missionRewardItemTitle)
 		{
 			_missionTaskMissionNameVisibleLocalScale = _missionTaskMissionName.transform.localScale;
 		}
@@ -181,20 +181,20 @@ public class MenuPageScrollMission : MenuPageScroll
 	private void InstantiateMissionTaskDisplays()
 	{
 		Vector3 localPosition = Vector3.zero;
-		_missionTaskDisplaysCurrent = new MissionTaskDisplay[3];
+		_missionTaskDisplaysCurrent = new MissionTaskDisplay[MissionManager.MISSION_TASK_MIN_MAX];
 		_missionTaskDisplaysCurrent[2] = InstantiateMissionTaskDisplay(_missionTaskDisplaysCurrentContainer, localPosition, false);
 		localPosition.y += _missionTaskDisplayPrefab.Height;
 		_missionTaskDisplaysCurrent[1] = InstantiateMissionTaskDisplay(_missionTaskDisplaysCurrentContainer, localPosition, false);
 		localPosition.y += _missionTaskDisplayPrefab.Height;
 		_missionTaskDisplaysCurrent[0] = InstantiateMissionTaskDisplay(_missionTaskDisplaysCurrentContainer, localPosition, false);
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < MissionManager.MISSION_TASK_MIN_MAX; i++)
 		{
 			// The skip buttons call ButtonSkipMissionTask1_Click to 3_Click by name, so those
 			// handlers must keep these exact names.
 			_missionTaskDisplaysCurrent[i].ConfigureSkipButton(this, string.Format("ButtonSkipMissionTask{0}_Click", i + 1));
 		}
 		localPosition = Vector3.zero;
-		_missionTaskDisplaysNext = new MissionTaskDisplay[3];
+		_missionTaskDisplaysNext = new MissionTaskDisplay[MissionManager.MISSION_TASK_MIN_MAX];
 		// The next-mission displays have no skip button, since skipping only applies to the
 		// mission in play.
 		_missionTaskDisplaysNext[2] = InstantiateMissionTaskDisplay(_missionTaskDisplaysNextContainer, localPosition, true);
@@ -226,16 +226,14 @@ public class MenuPageScrollMission : MenuPageScroll
 	{
 		base.OnBeforeShow(direction);
 		MenuPageCurrencyBalance.ButtonEnabled = false;
-		float x = this.UIRoot.GetScaledScreenDimensions().x;
-		MissionTaskDisplay[] missionTaskDisplaysCurrent = _missionTaskDisplaysCurrent;
-		foreach (MissionTaskDisplay missionTaskDisplay in missionTaskDisplaysCurrent)
+		float x = UIRoot.GetScaledScreenDimensions().x;
+		foreach (MissionTaskDisplay missionTaskDisplay in _missionTaskDisplaysCurrent)
 		{
 			missionTaskDisplay.transform.SetLocalPosition(0f, float.PositiveInfinity, float.PositiveInfinity);
 		}
-		MissionTaskDisplay[] missionTaskDisplaysNext = _missionTaskDisplaysNext;
-		foreach (MissionTaskDisplay missionTaskDisplay2 in missionTaskDisplaysNext)
+		foreach (MissionTaskDisplay missionTaskDisplay in _missionTaskDisplaysNext)
 		{
-			missionTaskDisplay2.transform.SetLocalPosition(x, float.PositiveInfinity, float.PositiveInfinity);
+			missionTaskDisplay.transform.SetLocalPosition(x, float.PositiveInfinity, float.PositiveInfinity);
 		}
 		_missionTaskMissionName.transform.localScale = _missionTaskMissionNameVisibleLocalScale;
 		_missionRewardContainerItem.SetLocalPosition(x, float.PositiveInfinity, float.PositiveInfinity);
@@ -255,11 +253,10 @@ public class MenuPageScrollMission : MenuPageScroll
 		else
 		{
 			IList<MissionTask> tasks = SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Tasks;
-			// HasValidTasks has just checked for exactly three tasks. This loop assumes
-			// MISSION_TASK_MIN_MAX is not above that.
-			for (int k = 0; k < MissionManager.MISSION_TASK_MIN_MAX; k++)
+			// HasValidTasks has just checked for exactly MISSION_TASK_MIN_MAX tasks.
+			for (int i = 0; i < MissionManager.MISSION_TASK_MIN_MAX; i++)
 			{
-				_missionTaskDisplaysCurrent[k].UpdateState(tasks[k], tasks[k].HasPlayerBeenRewarded);
+				_missionTaskDisplaysCurrent[i].UpdateState(tasks[i], tasks[i].HasPlayerBeenRewarded);
 			}
 			_missionTaskMissionName.text = SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Name;
 			// Revive is allowed when no GameStatus exists, or when GameStatus allows it. A
@@ -308,9 +305,9 @@ public class MenuPageScrollMission : MenuPageScroll
 		int statistic = SingletonMonoBehaviour<StatisticsManager>.instance.GetStatistic(StatisticType.RevivesUsed, StatisticStoreType.Current);
 		// Revive cost rises with the revives used this run, capped at the last level. With 4
 		// levels and 6 revives used, level index 3 applies.
-		int num = Mathf.Min(data.Levels.Length - 1, statistic);
-		_reviveCurrencyType = data.Levels[num].CurrencyType;
-		_reviveCurrencyAmount = data.Levels[num].Cost;
+		int levelIndex = Mathf.Min(data.Levels.Length - 1, statistic);
+		_reviveCurrencyType = data.Levels[levelIndex].CurrencyType;
+		_reviveCurrencyAmount = data.Levels[levelIndex].Cost;
 		_buttonReviveLabel.LocalizeText("MENU_MISSION_REVIVE_BUTTON_" + _reviveCurrencyType.ToString().ToUpper(), true, false, _reviveCurrencyAmount);
 	}
 
@@ -396,7 +393,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		{
 			TryHideHintDisplay();
 			// The current tasks slide one screen width to the left.
-			goTweenChain.append(GetCompleteMissionTaskSlideOutTween(0.33f, new Vector3(0f - this.UIRoot.GetScaledScreenDimensions().x, 0f, 0f)));
+			goTweenChain.append(GetCompleteMissionTaskSlideOutTween(SLIDE_IN_OUT_ANIMATION_DURATION, new Vector3(-UIRoot.GetScaledScreenDimensions().x, 0f, 0f)));
 			// _lastMission keeps the finished mission for the reward steps once TryLoadNextMission
 			// replaces CurrentMission. While it is set, the skip and skip-hint paths do nothing.
 			_lastMission = SingletonMonoBehaviour<MissionManager>.instance.CurrentMission;
@@ -499,35 +496,35 @@ public class MenuPageScrollMission : MenuPageScroll
 		abstractGoTween.play();
 	}
 
-	private void AdjustedRewardNameAndLevelPostions(bool showLevelLabel, bool nameHasWrapped = false)
+	private void AdjustRewardNameAndLevelPositions(bool showLevelLabel, bool nameHasWrapped = false)
 	{
 		// These are fixed local y offsets for the four mixes of level label and wrapped name. Both
 		// cases with a level label use the same offsets.
-		float num = -5f;
-		float num2 = 9f;
-		float num3 = 3f;
-		float num4 = -88f;
-		float num5 = -74f;
-		float num6 = -68f;
+		float iconY = -5f;
+		float iconYNameWrapped = 9f;
+		float iconYLevelLabel = 3f;
+		float nameY = -88f;
+		float nameYNameWrapped = -74f;
+		float nameYLevelLabel = -68f;
 		if (showLevelLabel && !nameHasWrapped)
 		{
-			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, num6, _missionRewardItemName.transform.localPosition.z);
-			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, num3, _missionRewardItemIcon.transform.localPosition.z);
+			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, nameYLevelLabel, _missionRewardItemName.transform.localPosition.z);
+			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, iconYLevelLabel, _missionRewardItemIcon.transform.localPosition.z);
 		}
 		if (showLevelLabel && nameHasWrapped)
 		{
-			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, num6, _missionRewardItemName.transform.localPosition.z);
-			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, num3, _missionRewardItemIcon.transform.localPosition.z);
+			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, nameYLevelLabel, _missionRewardItemName.transform.localPosition.z);
+			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, iconYLevelLabel, _missionRewardItemIcon.transform.localPosition.z);
 		}
 		if (!showLevelLabel && nameHasWrapped)
 		{
-			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, num5, _missionRewardItemName.transform.localPosition.z);
-			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, num2, _missionRewardItemIcon.transform.localPosition.z);
+			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, nameYNameWrapped, _missionRewardItemName.transform.localPosition.z);
+			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, iconYNameWrapped, _missionRewardItemIcon.transform.localPosition.z);
 		}
 		if (!showLevelLabel && !nameHasWrapped)
 		{
-			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, num4, _missionRewardItemName.transform.localPosition.z);
-			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, num, _missionRewardItemIcon.transform.localPosition.z);
+			_missionRewardItemName.transform.localPosition = new Vector3(_missionRewardItemName.transform.localPosition.x, nameY, _missionRewardItemName.transform.localPosition.z);
+			_missionRewardItemIcon.transform.localPosition = new Vector3(_missionRewardItemIcon.transform.localPosition.x, iconY, _missionRewardItemIcon.transform.localPosition.z);
 		}
 	}
 
@@ -535,33 +532,33 @@ public class MenuPageScrollMission : MenuPageScroll
 	{
 		GoTweenChain goTweenChain = new GoTweenChain();
 		goTweenChain.autoRemoveOnComplete = true;
-		_missionRewardContainerItem.transform.SetLocalPosition(this.UIRoot.GetScaledScreenDimensions().x, float.PositiveInfinity, float.PositiveInfinity);
+		_missionRewardContainerItem.transform.SetLocalPosition(UIRoot.GetScaledScreenDimensions().x, float.PositiveInfinity, float.PositiveInfinity);
 		_missionRewardItemName.shrinkToFit = false;
 		// The scale is reset each time so an earlier shrink does not carry over to the next reward
 		// name.
 		_missionRewardItemName.transform.localScale = new Vector3(26f, 26f, 1f);
 		_missionRewardItemName.text = _lastMission.RewardItem.GetName();
-		// processedText differs from text when NGUI has wrapped the name, so the flag means the
+		// processedText differs from text when NGUI has wrapped the name, so nameHasWrapped means the
 		// name took more than one line.
-		bool flag = !string.Equals(_missionRewardItemName.processedText, _missionRewardItemName.text, StringComparison.InvariantCultureIgnoreCase);
+		bool nameHasWrapped = !string.Equals(_missionRewardItemName.processedText, _missionRewardItemName.text, StringComparison.InvariantCultureIgnoreCase);
 		if (_lastMission.RewardItemLevel > 0)
 		{
 			_missionRewardItemLevel.LocalizeText("LABEL_REWARD_LEVEL", true, true, _lastMission.RewardItemLevel.ToString());
 			// When a level label is shown, a wrapped name is shrunk onto one line instead, so it
 			// is no longer treated as wrapped.
-			if (flag)
+			if (nameHasWrapped)
 			{
 				_missionRewardItemName.ShrinkToFitLineWidth(_missionRewardItemName.lineWidth);
-				flag = false;
+				nameHasWrapped = false;
 			}
-			AdjustedRewardNameAndLevelPostions(true, flag);
+			AdjustRewardNameAndLevelPositions(true, nameHasWrapped);
 		}
 		else
 		{
 			_missionRewardItemLevel.text = string.Empty;
-			AdjustedRewardNameAndLevelPostions(false, flag);
+			AdjustRewardNameAndLevelPositions(false, nameHasWrapped);
 		}
-		if (flag || _lastMission.RewardItemLevel > 0)
+		if (nameHasWrapped || _lastMission.RewardItemLevel > 0)
 		{
 			_missionRewardItemIcon.ChangeSprite(_lastMission.RewardItem.GetIcon(), _missionRewardItemIconMaxDimensionsWithExtendedNameAndLevel);
 		}
@@ -572,7 +569,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		_missionRewardContainerItem.gameObject.SetActive(true);
 		AbstractGoTween abstractGoTween = _missionRewardContainerItem.LocalPositionTo(0.5f, Vector3.zero, false, true, GoEaseType.BackOut);
 		abstractGoTween.PlaySoundOnStart("MenuMissionItemRewarded");
-		if ((bool)SingletonMonoBehaviour<PurchaseManager>.instance)
+		if (SingletonMonoBehaviour<PurchaseManager>.instance)
 		{
 			// The item is granted only after the slide-in finishes, and only when a
 			// PurchaseManager exists.
@@ -613,11 +610,11 @@ public class MenuPageScrollMission : MenuPageScroll
 		GoTweenChain goTweenChain = new GoTweenChain();
 		goTweenChain.autoRemoveOnComplete = true;
 		goTweenChain.append(GetNextButtonHideTween());
-		float x = this.UIRoot.GetScaledScreenDimensions().x;
+		float x = UIRoot.GetScaledScreenDimensions().x;
 		if (_lastMission.HasRewardItem)
 		{
 			Vector3 localPosition = _missionRewardContainerItem.transform.localPosition;
-			localPosition.x = 0f - x;
+			localPosition.x = -x;
 			goTweenChain.append(_missionRewardContainerItem.LocalPositionTo(0.5f, localPosition, false, true, GoEaseType.BackIn));
 		}
 		_missionRewardContainerCurrency.transform.SetLocalPosition(x, float.PositiveInfinity, float.PositiveInfinity);
@@ -633,18 +630,18 @@ public class MenuPageScrollMission : MenuPageScroll
 		AbstractGoTween abstractGoTween = _missionRewardContainerCurrency.LocalPositionTo(0.5f, Vector3.zero, false, true, GoEaseType.BackOut);
 		abstractGoTween.PlaySoundOnStart("MenuMissionItemRewarded");
 		// Length of the count-up. The balance display uses the same value so both end together.
-		float num = 0.5f;
-		string propertyName = ((_lastMission.RewardCurrencyType != CurrencyType.Coins) ? "RewardGems" : "RewardCoins");
+		float countUpDuration = 0.5f;
+		string propertyName = _lastMission.RewardCurrencyType != CurrencyType.Coins ? "RewardGems" : "RewardCoins";
 		// Counts the shown amount from 0 to the reward amount by tweening the RewardGems or
 		// RewardCoins property.
-		AbstractGoTween abstractGoTween2 = Go.to(this, num, new GoTweenConfig().intProp(propertyName, _lastMission.RewardCurrencyAmount).setEaseType(GoEaseType.ExpoOut));
-		abstractGoTween2.setOnStartHandler(MenuPageCurrencyBalance.GetUpdateCurrencyBalanceTweenHandler(_lastMission.RewardCurrencyType, _lastMission.RewardCurrencyAmount, num, true, false));
-		abstractGoTween2.setOnCompleteHandler(delegate
+		AbstractGoTween countUpTween = Go.to(this, countUpDuration, new GoTweenConfig().intProp(propertyName, _lastMission.RewardCurrencyAmount).setEaseType(GoEaseType.ExpoOut));
+		countUpTween.setOnStartHandler(MenuPageCurrencyBalance.GetUpdateCurrencyBalanceTweenHandler(_lastMission.RewardCurrencyType, _lastMission.RewardCurrencyAmount, countUpDuration, true, false));
+		countUpTween.setOnCompleteHandler(delegate
 		{
 			_missionRewardCurrencyAmount.transform.PunchLocalScale(0.3f, 1.2f);
 		});
 		goTweenChain.append(abstractGoTween);
-		goTweenChain.append(abstractGoTween2);
+		goTweenChain.append(countUpTween);
 		goTweenChain.append(GetNextButtonShowTween());
 		goTweenChain.play();
 		if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission != _lastMission)
@@ -668,14 +665,14 @@ public class MenuPageScrollMission : MenuPageScroll
 		if (_lastMission.HasRewardCurrency)
 		{
 			Vector3 localPosition = _missionRewardContainerCurrency.transform.localPosition;
-			localPosition.x = 0f - this.UIRoot.GetScaledScreenDimensions().x;
-			goTweenChain.append(_missionRewardContainerCurrency.LocalPositionTo(0.33f, localPosition, false, true, GoEaseType.BackIn));
+			localPosition.x = -UIRoot.GetScaledScreenDimensions().x;
+			goTweenChain.append(_missionRewardContainerCurrency.LocalPositionTo(SLIDE_IN_OUT_ANIMATION_DURATION, localPosition, false, true, GoEaseType.BackIn));
 		}
 		else if (_lastMission.HasRewardItem)
 		{
-			Vector3 localPosition2 = _missionRewardContainerItem.transform.localPosition;
-			localPosition2.x = 0f - this.UIRoot.GetScaledScreenDimensions().x;
-			goTweenChain.append(_missionRewardContainerItem.LocalPositionTo(0.33f, localPosition2, false, true, GoEaseType.BackIn));
+			Vector3 localPosition = _missionRewardContainerItem.transform.localPosition;
+			localPosition.x = -UIRoot.GetScaledScreenDimensions().x;
+			goTweenChain.append(_missionRewardContainerItem.LocalPositionTo(SLIDE_IN_OUT_ANIMATION_DURATION, localPosition, false, true, GoEaseType.BackIn));
 		}
 		// Tasks of the new mission may already be met, so TryComplete runs before they are drawn.
 		// They are drawn as rewarded, so they will not animate as newly done.
@@ -687,7 +684,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		{
 			_missionTaskDisplaysNext[i].UpdateState(tasks[i], true);
 		}
-		goTweenChain.append(GetNextMissionTaskSlideInTween(0.33f, new Vector3(0f - this.UIRoot.GetScaledScreenDimensions().x, 0f, 0f), SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Name));
+		goTweenChain.append(GetNextMissionTaskSlideInTween(SLIDE_IN_OUT_ANIMATION_DURATION, new Vector3(-UIRoot.GetScaledScreenDimensions().x, 0f, 0f), SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Name));
 		_displayState = DisplayState.Finished;
 		// On the first mission change, the completion hint shows and Next waits 5 seconds.
 		goTweenChain.append(GetNextButtonShowTweenAfterMissionCompletionHintDisplayTween());
@@ -737,19 +734,19 @@ public class MenuPageScrollMission : MenuPageScroll
 		StopReviveCountdownTimerTween();
 		ItemTypeData data = ItemType.Revive.GetData();
 		int statistic = SingletonMonoBehaviour<StatisticsManager>.instance.GetStatistic(StatisticType.RevivesUsed, StatisticStoreType.Current);
-		int num = Mathf.Min(data.Levels.Length - 1, statistic);
-		_buttonReviveLabel.LocalizeText("MENU_MISSION_REVIVE_BUTTON_" + data.Levels[num].CurrencyType.ToString().ToUpper(), true, false, data.Levels[num].Cost);
+		int levelIndex = Mathf.Min(data.Levels.Length - 1, statistic);
+		_buttonReviveLabel.LocalizeText("MENU_MISSION_REVIVE_BUTTON_" + data.Levels[levelIndex].CurrencyType.ToString().ToUpper(), true, false, data.Levels[levelIndex].Cost);
 		// Revive is marked not owned first, so each revive can be bought again. The level bought
-		// is num + 1, the next paid tier.
+		// is levelIndex + 1, the next paid tier.
 		SingletonMonoBehaviour<PurchaseManager>.instance.SetIsNotPurchased(ItemType.Revive);
 		// TryPurchaseOrPromptForCurrencyPack returns true for an instant purchase. Otherwise the
 		// callback gets the currency pack result. On a cancel, the countdown starts again from
 		// full.
-		if (SingletonMonoBehaviour<PurchaseManager>.instance.TryPurchaseOrPromptForCurrencyPack(ItemType.Revive, num + 1, delegate(bool currencyPackPurchaseResult)
+		if (SingletonMonoBehaviour<PurchaseManager>.instance.TryPurchaseOrPromptForCurrencyPack(ItemType.Revive, levelIndex + 1, delegate(bool currencyPackPurchaseResult)
 		{
 			if (currencyPackPurchaseResult)
 			{
-				SingletonMonoBehaviour<PurchaseManager>.instance.TryPurchase(ItemType.Revive, num + 1);
+				SingletonMonoBehaviour<PurchaseManager>.instance.TryPurchase(ItemType.Revive, levelIndex + 1);
 				SingletonMonoBehaviour<GameStatus>.instance.ReviveGame();
 			}
 			else
@@ -835,7 +832,7 @@ public class MenuPageScrollMission : MenuPageScroll
 			Log.Error(this, "Current mission not found.");
 			return false;
 		}
-		if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Tasks.Count != 3)
+		if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Tasks.Count != MissionManager.MISSION_TASK_MIN_MAX)
 		{
 			Log.Error(this, "3 mission tasks for current mission do not exist.");
 			return false;
@@ -845,7 +842,7 @@ public class MenuPageScrollMission : MenuPageScroll
 
 	private void TryHideHintDisplay()
 	{
-		if (!(_hintDisplayInstance == null))
+		if (_hintDisplayInstance != null)
 		{
 			_hintDisplayInstance.HideAndDestroy();
 			_hintDisplayInstance = null;
@@ -854,7 +851,7 @@ public class MenuPageScrollMission : MenuPageScroll
 
 	private void TryShowSkipMissionHintDisplay()
 	{
-		if (_lastMission == null && !(_hintDisplayInstance != null) && SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.HasAnIncompleteSkipTaskTask)
+		if (_lastMission == null && _hintDisplayInstance == null && SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.HasAnIncompleteSkipTaskTask)
 		{
 			MissionTaskDisplay missionTaskDisplay = _missionTaskDisplaysCurrent[0];
 			_hintDisplayInstance = _hintDisplayPrefab.ShowModal(missionTaskDisplay._buttonSkip.transform, Vector3.zero, "LABEL_HINT_SKIP_MISSIONS");
@@ -863,7 +860,7 @@ public class MenuPageScrollMission : MenuPageScroll
 
 	private void TryShowCompleteMissionsHintDisplay(MissionTaskDisplay missionTaskDisplay)
 	{
-		if (!(missionTaskDisplay == null) && !(_hintDisplayInstance != null) && !HasShownMissionCompletionHint)
+		if (missionTaskDisplay != null && _hintDisplayInstance == null && !HasShownMissionCompletionHint)
 		{
 			HasShownMissionCompletionHint = true;
 			// The hint sits a quarter of the way along the incomplete background's scale.
@@ -876,14 +873,14 @@ public class MenuPageScrollMission : MenuPageScroll
 	{
 		GoTweenFlow goTweenFlow = new GoTweenFlow();
 		goTweenFlow.autoRemoveOnComplete = true;
-		float num = 0f;
+		float startTime = 0f;
 		goTweenFlow.insert(0f, _missionTaskMissionName.transform.LocalScaleTo(durationPerTask, Vector3.zero, false, false, GoEaseType.BackIn));
 		for (int i = 0; i < MissionManager.MISSION_TASK_MIN_MAX; i++)
 		{
 			// The tasks leave one after another, each starting durationPerTask after the last.
 			// With 0.33 s per task, they start at 0, 0.33 and 0.66 s.
-			goTweenFlow.insert(num, _missionTaskDisplaysCurrent[i].transform.LocalPositionTo(durationPerTask, _missionTaskDisplaysCurrent[i].transform.localPosition + localPositionShift, false, false, GoEaseType.BackIn));
-			num += durationPerTask;
+			goTweenFlow.insert(startTime, _missionTaskDisplaysCurrent[i].transform.LocalPositionTo(durationPerTask, _missionTaskDisplaysCurrent[i].transform.localPosition + localPositionShift, false, false, GoEaseType.BackIn));
+			startTime += durationPerTask;
 		}
 		return goTweenFlow;
 	}
@@ -894,14 +891,14 @@ public class MenuPageScrollMission : MenuPageScroll
 		goTweenFlow.autoRemoveOnComplete = true;
 		_missionTaskMissionName.text = nextMissionName;
 		_missionTaskMissionName.transform.localScale = Vector3.zero;
-		float num = 0f;
+		float startTime = 0f;
 		goTweenFlow.insert(0f, _missionTaskMissionName.transform.LocalScaleTo(durationPerTask, _missionTaskMissionNameVisibleLocalScale, false, false, GoEaseType.BackOut));
 		for (int i = 0; i < MissionManager.MISSION_TASK_MIN_MAX; i++)
 		{
 			// The arrivals are offset by half a step, so the first task comes in while the name is
 			// still growing.
-			goTweenFlow.insert(num + durationPerTask / 2f, _missionTaskDisplaysNext[i].transform.LocalPositionTo(durationPerTask, _missionTaskDisplaysNext[i].transform.localPosition + localPositionShift, false, false, GoEaseType.BackOut));
-			num += durationPerTask;
+			goTweenFlow.insert(startTime + durationPerTask / 2f, _missionTaskDisplaysNext[i].transform.LocalPositionTo(durationPerTask, _missionTaskDisplaysNext[i].transform.localPosition + localPositionShift, false, false, GoEaseType.BackOut));
+			startTime += durationPerTask;
 		}
 		return goTweenFlow;
 	}
@@ -918,7 +915,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		{
 			// Once a mission was finished, the hint points at the next mission's first task;
 			// otherwise at the current first task.
-			TryShowCompleteMissionsHintDisplay((_lastMission != null) ? _missionTaskDisplaysNext[0] : _missionTaskDisplaysCurrent[0]);
+			TryShowCompleteMissionsHintDisplay(_lastMission != null ? _missionTaskDisplaysNext[0] : _missionTaskDisplaysCurrent[0]);
 		});
 		goTweenChain.appendDelay(5f);
 		goTweenChain.append(GetNextButtonShowTween());
@@ -1003,7 +1000,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		StopReviveCountdownTimerTween();
 		// The time comes from settings, 5 seconds by default. When it runs out, the revive button
 		// hides, ending the game, and Next appears.
-		float @float = SettingsManager.GetFloat("REVIVE_COUNTDOWN_TIME", 5f);
+		float countdownTime = SettingsManager.GetFloat("REVIVE_COUNTDOWN_TIME", 5f);
 		ReviveCountdownPosition = 1f;
 		// This runs after the whole chain, including the hint wait, and leaves the page in
 		// ReadyToFinish.
@@ -1012,7 +1009,7 @@ public class MenuPageScrollMission : MenuPageScroll
 			_allowRevive = false;
 			ProcessDisplayState(DisplayState.ReadyToFinish);
 		}));
-		goTweenChain.append(new GoTween(this, @float, new GoTweenConfig().floatProp("ReviveCountdownPosition", 0f)));
+		goTweenChain.append(new GoTween(this, countdownTime, new GoTweenConfig().floatProp("ReviveCountdownPosition", 0f)));
 		goTweenChain.append(GetReviveButtonHideTween());
 		goTweenChain.append(GetNextButtonShowTweenAfterMissionCompletionHintDisplayTween());
 		goTweenChain.play();
