@@ -82,10 +82,9 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
                     // Reparsed here because _storeConfiguration is already null after Initialize.
                     var contents = SettingsManager.GetString("STORE_CONFIGURATION", _defaultStoreConfiguration.text);
                     var storeConfig = MiniJsonExtensions.hashtableFromJson(contents);
-                    var tabConfig2 = GetTabConfiguration("StoreProducts");
-                    PopulateTab(tabConfig2, storeConfig);
-                    tabConfig2.RecalculateHeight(this);
-                    RepositionTabElements(tabConfig2);
+                    PopulateTab(tabConfig, storeConfig);
+                    tabConfig.RecalculateHeight(this);
+                    RepositionTabElements(tabConfig);
                     SetupCollidersToDragContents();
                     base.ChangeTab(tabName);
                 }, null);
@@ -112,8 +111,8 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
         try
         {
             var tabs = storeConfiguration.GetValueAsHashtable(objectKey = "Tabs");
-            var tabsName = tabs.GetValueAsHashtable(objectKey = tab._name);
-            var categories = tabsName.GetValueAsArrayList(objectKey = "Categories");
+            var tabData = tabs.GetValueAsHashtable(objectKey = tab._name);
+            var categories = tabData.GetValueAsArrayList(objectKey = "Categories");
             foreach (Hashtable category in categories)
             {
                 int itemCount = 0;
@@ -247,14 +246,13 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
     
     private void TryScrollToItem(ItemType itemTypeToSelect)
     {
-        var tabConfiguration = GetTabConfiguration("Items");
         if (CurrentTab._name != "Items")
         {
             return;
         }
         // Starts at minus one padding so the first element's offset is zero after one added
         // padding.
-        float offset = 0f - _itemPaddingItem;
+        float offset = -_itemPaddingItem;
         bool found = false;
         foreach (IScrollableMenuElement element in CurrentTab.Elements)
         {
@@ -280,7 +278,7 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
         float remainingOffset = footerOffset - offset;
         // The result is kept between 1 and the previous magnitude, then negated, so each call can
         // only keep or shrink it.
-        SCROLL_FOOTER_VISIBLE_OFFSET.y = (0f - Mathf.Clamp(remainingOffset / UIRoot.activeHeight, 1f, maxOffset));
+        SCROLL_FOOTER_VISIBLE_OFFSET.y = -Mathf.Clamp(remainingOffset / UIRoot.activeHeight, 1f, maxOffset);
     }
     
     private void StoreItemDisplay_OnHintArrowHidden(StoreItemDisplay item)
@@ -359,8 +357,8 @@ public class MenuPageScrollStore : MenuPageScrollableTabbed
         try
         {
             var tabs = hashtable.GetValueAsHashtable(objectKey = "Tabs");
-            var tabsName = tabs.GetValueAsHashtable(objectKey = "Items");
-            var categories = tabsName.GetValueAsArrayList(objectKey = "Categories");
+            var tabData = tabs.GetValueAsHashtable(objectKey = "Items");
+            var categories = tabData.GetValueAsArrayList(objectKey = "Categories");
             foreach (Hashtable category in categories)
             {
                 foreach (string item in category.GetValueAsArrayList(objectKey = "Items"))

@@ -54,8 +54,8 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
         try
         {
             var tabs = _storeConfiguration.GetValueAsHashtable(objectKey = "Tabs");
-            var tabsName = tabs.GetValueAsHashtable(objectKey = "Items");
-            var categories = tabsName.GetValueAsArrayList(objectKey = "Categories");
+            var tabData = tabs.GetValueAsHashtable(objectKey = "Items");
+            var categories = tabData.GetValueAsArrayList(objectKey = "Categories");
             foreach (Hashtable category in categories)
             {
                 int itemCount = 0;
@@ -203,14 +203,13 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
     
     private void TryScrollToItem(ItemType itemTypeToSelect)
     {
-        var tabConfiguration = GetTabConfiguration("Items");
         if (CurrentTab._name != "Items")
         {
             return;
         }
         // Starts at minus one padding so the first element's offset is zero after one added
         // padding.
-        float offset = 0f - _itemPaddingItem;
+        float offset = -_itemPaddingItem;
         bool found = false;
         foreach (IScrollableMenuElement element in CurrentTab.Elements)
         {
@@ -234,7 +233,7 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
         float remainingOffset = footerOffset - offset;
         // The result is kept between 1 and the previous magnitude, then negated, so each call can
         // only keep or shrink it.
-        SCROLL_FOOTER_VISIBLE_OFFSET.y = (0f - Mathf.Clamp(remainingOffset / UIRoot.activeHeight, 1f, maxOffset));
+        SCROLL_FOOTER_VISIBLE_OFFSET.y = -Mathf.Clamp(remainingOffset / UIRoot.activeHeight, 1f, maxOffset);
     }
     
     public static int GetCurrentlyAffordableItemsNotifierNumber()
@@ -275,8 +274,8 @@ public class MenuPageScrollStoreMini : MenuPageScrollableTabbed
         try
         {
             var tabs = hashtable.GetValueAsHashtable(objectKey = "Tabs");
-            var tabsName = tabs.GetValueAsHashtable(objectKey = "Items");
-            var categories = tabsName.GetValueAsArrayList(objectKey = "Categories");
+            var tabData = tabs.GetValueAsHashtable(objectKey = "Items");
+            var categories = tabData.GetValueAsArrayList(objectKey = "Categories");
             foreach (Hashtable category in categories)
             {
                 foreach (string item in category.GetValueAsArrayList(objectKey = "Items"))
