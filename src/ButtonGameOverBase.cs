@@ -71,7 +71,7 @@ public class ButtonGameOverBase : MonoBehaviour
 			// The button cannot be clicked while fading, so a click never acts on the contents
 			// being replaced.
 			_button.collider.enabled = false;
-			_alphaList.AlphaTo(0.3f, 0.0f, false, true, GoEaseType.CircOut).setOnCompleteHandler(asdf =>
+			_alphaList.AlphaTo(0.3f, 0.0f, false, true, GoEaseType.CircOut).setOnCompleteHandler(tween =>
 			{
 				_button.collider.enabled = true;
 				refresh();
@@ -99,7 +99,6 @@ public class ButtonGameOverBase : MonoBehaviour
 		
 		float headerTopSize;
 		float subheaderTopSize;
-		float iconSize;
 		float headerBottomSize;
 		float subheaderBottomSize;
 		

@@ -36,9 +36,9 @@ public class MenuPageScrollPaused : MenuPageScrollableTabbed
             return;
         }
 
-        // Exactly three tasks are required because the display array holds three slots; any other
-        // count leaves the previous display untouched.
-        if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Tasks.Count != 3)
+        // Exactly MISSION_TASK_MIN_MAX tasks are required because the display array holds that
+        // many slots; any other count leaves the previous display untouched.
+        if (SingletonMonoBehaviour<MissionManager>.instance.CurrentMission.Tasks.Count != MissionManager.MISSION_TASK_MIN_MAX)
         {
             Log.Error(this, "3 mission tasks for current mission do not exist.");
             return;
@@ -129,7 +129,7 @@ public class MenuPageScrollPaused : MenuPageScrollableTabbed
     /// </summary>
     private void PopulateMissionsTab(TabConfiguration tab)
     {
-        _missionTaskDisplaysCurrent = new MissionTaskDisplay[3];
+        _missionTaskDisplaysCurrent = new MissionTaskDisplay[MissionManager.MISSION_TASK_MIN_MAX];
         var localPosition = Vector3.zero;
         // Index 2 is placed at y 0 and each lower index one prefab height higher, so task 0 ends
         // on top; with height 100 the slots are 2 at 0, 1 at 100, 0 at 200.

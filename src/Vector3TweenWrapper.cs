@@ -15,14 +15,13 @@ public class Vector3TweenWrapper
         StopTween();
         _onUpdateHandler = onUpdateHandler;
 		_tween = Go.to(this, duration, new GoTweenConfig().vector3Prop("Value", endValue).setEaseType(easeType ?? Go.defaultEaseType).setUpdateType
-               (updateType ?? Go.defaultUpdateType).setId(tweenId).onComplete((AbstractGoTween) =>
+               (updateType ?? Go.defaultUpdateType).setId(tweenId).onComplete(tween =>
                {
                     // On completion the wrapper clears itself, so Value and ValueDelta read zero
                     // after the complete handler runs.
                     StopTween();
                     onCompleteHandler.TryCall();
                }));
-               ;
     }
     
     public void StopTween()
