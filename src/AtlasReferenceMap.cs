@@ -58,11 +58,11 @@ public class AtlasReferenceMap : SingletonMonoBehaviour<AtlasReferenceMap>
 			if(_textureAtlasReference != null)
 			{
 				string textureAtlasName = GetTextureAtlasName();
-				Log.Debug(this, "Loading texture atlas {0}", GetTextureAtlasName());
+				Log.Debug(this, "Loading texture atlas {0}", textureAtlasName);
 				_textureAtlas = (UIAtlas)Resources.Load(textureAtlasName, typeof(UIAtlas));
 				// A failed load leaves the replacement null, so widgets on this reference draw
 				// nothing.
-				if(_textureAtlas == null) Log.Error(this, "Unable to texture atlas {0}", textureAtlasName);
+				if(_textureAtlas == null) Log.Error(this, "Unable to load texture atlas {0}", textureAtlasName);
 				_textureAtlasReference.replacement = _textureAtlas;
 			}
 			if(_fontAtlasReference != null)

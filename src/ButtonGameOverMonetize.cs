@@ -66,7 +66,7 @@ public class ButtonGameOverMonetize : ButtonGameOverBase
 				Log.Warning(this, "Unknown display mode: {0}", modeString);
 				continue;
 			}
-		};
+		}
 		// Null rather than an empty queue tells the caller that no mode was recognized.
 		return modeCycleQueue.Count > 0 ? modeCycleQueue : null;
 	}
@@ -85,7 +85,7 @@ public class ButtonGameOverMonetize : ButtonGameOverBase
 		case Mode.InviteFriends: setDisplay = SetInviteFriendsDisplay; break;
 		}
 		// Only fades when the mode really changes.
-		setDisplay.TryCall(animate && !(_currentMode == mode));
+		setDisplay.TryCall(animate && _currentMode != mode);
 		_currentMode = mode;
 	}
 

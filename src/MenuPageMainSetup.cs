@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MenuPageMainSetup : MenuPageModalDialog
 {
-    #region ```Inspector Serialized
+    #region Inspector Serialized
 
     [SerializeField]
     public MenuPageSetupWeapons _panelWeapons;
@@ -32,13 +32,13 @@ public class MenuPageMainSetup : MenuPageModalDialog
     public Transform _containerButtonPowerUps;
     #endregion
 
-    #region ```Private Fields
+    #region Private Fields
 
     private bool _result;
 
     #endregion
 
-    #region ```Private Methods
+    #region Private Methods
 
     /// <summary>
     /// Cost and icon come from level 0 of the selected weapon; a zero cost shows the free label.
@@ -73,9 +73,9 @@ public class MenuPageMainSetup : MenuPageModalDialog
 
     #endregion
 
-    #region ```Public Methods
+    #region Public Methods
 
-    #region ```Callbacks
+    #region Callbacks
 
     protected override void OnBeforeShow(MenuPageStackDirection direction)
     {
@@ -95,7 +95,7 @@ public class MenuPageMainSetup : MenuPageModalDialog
 
     #endregion
 
-    #region ```EventHandlers
+    #region EventHandlers
 
     private void ButtonPlay_Click()
     {
@@ -145,7 +145,7 @@ public class MenuPageMainSetup : MenuPageModalDialog
 
     #endregion
 
-    #region ```Properties
+    #region Properties
 
     public override bool HasFocus {
         get {

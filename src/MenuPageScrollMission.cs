@@ -496,7 +496,7 @@ public class MenuPageScrollMission : MenuPageScroll
 		abstractGoTween.play();
 	}
 
-	private void AdjustRewardNameAndLevelPositions(bool showLevelLabel, bool nameHasWrapped = false)
+	private void AdjustedRewardNameAndLevelPostions(bool showLevelLabel, bool nameHasWrapped = false)
 	{
 		// These are fixed local y offsets for the four mixes of level label and wrapped name. Both
 		// cases with a level label use the same offsets.
@@ -551,12 +551,12 @@ public class MenuPageScrollMission : MenuPageScroll
 				_missionRewardItemName.ShrinkToFitLineWidth(_missionRewardItemName.lineWidth);
 				nameHasWrapped = false;
 			}
-			AdjustRewardNameAndLevelPositions(true, nameHasWrapped);
+			AdjustedRewardNameAndLevelPostions(true, nameHasWrapped);
 		}
 		else
 		{
 			_missionRewardItemLevel.text = string.Empty;
-			AdjustRewardNameAndLevelPositions(false, nameHasWrapped);
+			AdjustedRewardNameAndLevelPostions(false, nameHasWrapped);
 		}
 		if (nameHasWrapped || _lastMission.RewardItemLevel > 0)
 		{

@@ -24,22 +24,22 @@ public static class MoreGamesNotifierNumber
 
 	static int GetDaysSinceLastShow()
 	{
-		DateTime lastAvaliableDate = GetLastHideDate();
-		TimeSpan passedTime = DateTime.UtcNow.Subtract(lastAvaliableDate);
+		DateTime lastHideDate = GetLastHideDate();
+		TimeSpan passedTime = DateTime.UtcNow.Subtract(lastHideDate);
 
 		return (int)passedTime.TotalDays;
 	}
 
 	static DateTime GetLastHideDate()
 	{
-		int lastAvaliableDateSecondsUTC = SettingsManager.GetInt("NOTIFIER_NUMBER_LAST_HIDE_DATE", -1);
+		int lastHideDateSecondsUTC = SettingsManager.GetInt("NOTIFIER_NUMBER_LAST_HIDE_DATE", -1);
 		
-		if (lastAvaliableDateSecondsUTC == -1)
+		if (lastHideDateSecondsUTC == -1)
 			return DateTime.MinValue;
 
-		DateTime lastAvaliableDateUTC = EvlanixMath.UTCSecondsToDateTime(lastAvaliableDateSecondsUTC);
+		DateTime lastHideDateUTC = EvlanixMath.UTCSecondsToDateTime(lastHideDateSecondsUTC);
 
-		return lastAvaliableDateUTC;
+		return lastHideDateUTC;
 	}
 
 	static void SetLastHideDate()
