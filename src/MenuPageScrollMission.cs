@@ -538,8 +538,8 @@ public class MenuPageScrollMission : MenuPageScroll
 		// name.
 		_missionRewardItemName.transform.localScale = new Vector3(26f, 26f, 1f);
 		_missionRewardItemName.text = _lastMission.RewardItem.GetName();
-		// processedText differs from text when NGUI has wrapped the name, so nameHasWrapped means the
-		// name took more than one line.
+		// processedText differs from text when NGUI has wrapped the name, so nameHasWrapped means
+		// the name took more than one line.
 		bool nameHasWrapped = !string.Equals(_missionRewardItemName.processedText, _missionRewardItemName.text, StringComparison.InvariantCultureIgnoreCase);
 		if (_lastMission.RewardItemLevel > 0)
 		{
